@@ -1,4 +1,3 @@
-using GameDataEnum;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -175,7 +174,7 @@ public partial class DebugPageAuraBookFilter : DebugPageBase
 	private void UpdateUICount()
 	{
 		PageLayoutWidget widget = null;
-		base.TryFindWidget(out widget, "LabelCount");
+		base.TryFindWidget(ref widget, "LabelCount");
 		widget.GetComponentInChildren<UILabel>().text = this.dialCount.dialEditor.GetSafeValue().ToString();
 	}
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using AppNet;
 
 /// <summary>
 /// debugページの開き方はMenuDebugCategoryRoot.csを参照してください

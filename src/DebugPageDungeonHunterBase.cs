@@ -1,4 +1,3 @@
-using AppNet;
 using DebugPageTaskUtil;
 using System;
 using System.Collections;

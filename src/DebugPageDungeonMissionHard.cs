@@ -1,5 +1,4 @@
 using System.Collections;
-using AppNet;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using System;
 using UnityEngine;
-using P31RestKit;
 
 
 // Debugページのユニットフィルター

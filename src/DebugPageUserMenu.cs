@@ -168,7 +168,7 @@ public class DebugPageUserMenu : DebugPageBase
 	/// <summary>
 	/// Enum ToString gives the member name, or the number as text for a value with no named member.
 	/// </summary>
-	public static string GetLayerName (ConnectLayer connectLayer)
+	public static string GetLayerName (DebugPageUnitFilter.ConnectLayer connectLayer)
 	{
 		return connectLayer.ToString ();
 	}

@@ -1,0 +1,22 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DebugPageDeckTemplateData
+{
+	public List<Package> packages;
+	public class UnitInfo
+	{
+		public int id;
+		public int lv;
+		public int skill;
+		public int ability;
+		public int lpt;
+	}
+	public class Package
+	{
+		public string name;
+		public List<UnitInfo> units;
+	}
+}
