@@ -1,42 +1,138 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.Text;
 using UnityEngine;
 
 public static class ArrayExtention
 {
-	public static T Find<T>(this T[] array, Predicate<T> match) { throw new System.NotImplementedException(); }
-	public static T[] FindAll<T>(this T[] array, Predicate<T> match) { throw new System.NotImplementedException(); }
-	public static bool Containts<T>(this T[] array, T item) { throw new System.NotImplementedException(); }
-	public static List<T> ToList<T>(this T[] array) { throw new System.NotImplementedException(); }
+	public static T Find<T>(this T[] array, Predicate<T> match)
+	{
+		return Array.Find(array, match);
+	}
+
+	public static T[] FindAll<T>(this T[] array, Predicate<T> match)
+	{
+		return Array.FindAll(array, match);
+	}
+
+	public static bool Containts<T>(this T[] array, T item)
+	{
+		return Array.IndexOf(array, item) >= 0;
+	}
+
+	public static List<T> ToList<T>(this T[] array)
+	{
+		return new List<T>(array);
+	}
 }
+
 public static class ListExtention
 {
-	public static int[] FindAllIndex<T>(this List<T> list, Predicate<T> match) { throw new System.NotImplementedException(); }
-	public static TKey FindBestPriority<TKey, T>(List<T> list, Func<T, TKey> selector, bool highest) { throw new System.NotImplementedException(); }
-	public static bool IsValidIndex<T>(this IList<T> list, int index) { throw new System.NotImplementedException(); }
+	public static int[] FindAllIndex<T>(this List<T> list, Predicate<T> match)
+	{
+		List<int> indices = new List<int>();
+		for (int i = 0; i < list.Count; i++)
+		{
+			if (match(list[i])) { indices.Add(i); }
+		}
+		return indices.ToArray();
+	}
+
+	/// <summary>
+	/// The highest (or lowest) key that the selector gives over the list; default when it is empty.
+	/// </summary>
+	public static TKey FindBestPriority<TKey, T>(List<T> list, Func<T, TKey> selector, bool highest)
+	{
+		TKey best = default(TKey);
+		Comparer<TKey> comparer = Comparer<TKey>.Default;
+		for (int i = 0; i < list.Count; i++)
+		{
+			TKey key = selector(list[i]);
+			int order = comparer.Compare(key, best);
+			if (i == 0 || (highest ? order > 0 : order < 0)) { best = key; }
+		}
+		return best;
+	}
+
+	public static bool IsValidIndex<T>(this IList<T> list, int index)
+	{
+		return list != null && 0 <= index && index < list.Count;
+	}
 }
+
 public static class EnumerableForUnityExtension
 {
-	public static int MinForUnity(this IEnumerable<int> source) { throw new System.NotImplementedException(); }
-	public static int SumForUnity<T>(this IEnumerable<T> source, Func<T, int> selector) { throw new System.NotImplementedException(); }
+	public static int MinForUnity(this IEnumerable<int> source)
+	{
+		bool any = false;
+		int min = 0;
+		foreach (int value in source)
+		{
+			if (!any || value < min) { min = value; }
+			any = true;
+		}
+		return min;
+	}
+
+	public static int SumForUnity<T>(this IEnumerable<T> source, Func<T, int> selector)
+	{
+		int sum = 0;
+		foreach (T item in source) { sum += selector(item); }
+		return sum;
+	}
 }
+
 public static class StringExtensions
 {
-	public static string ToMultiline(this string text, int charsPerLine) { throw new System.NotImplementedException(); }
+	/// <summary>
+	/// Breaks the text into lines of at most charsPerLine characters with a written \n, as the
+	/// layout lines expect; line breaks already in the text start a new count.
+	/// </summary>
+	public static string ToMultiline(this string text, int charsPerLine)
+	{
+		StringBuilder builder = new StringBuilder();
+		int count = 0;
+		foreach (char c in text)
+		{
+			if (c == '\n') { builder.Append("\\n"); count = 0; continue; }
+			if (count == charsPerLine) { builder.Append("\\n"); count = 0; }
+			builder.Append(c);
+			count++;
+		}
+		return builder.ToString();
+	}
 }
+
 public static class GameObjectExtension
 {
-	public static void SetLayerRecursively(this GameObject go, int layer) { }
-	public static T Instantiate<T>(GameObject prefab, Transform parent) where T : Component { throw new System.NotImplementedException(); }
+	public static void SetLayerRecursively(this GameObject go, int layer)
+	{
+		go.layer = layer;
+		for (int i = 0; i < go.transform.childCount; i++)
+		{
+			go.transform.GetChild(i).gameObject.SetLayerRecursively(layer);
+		}
+	}
+
+	public static T Instantiate<T>(GameObject prefab, Transform parent) where T : Component
+	{
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab);
+		go.transform.parent = parent;
+		return go.GetComponent<T>();
+	}
 }
+
 public static class TextAssetExtension
 {
-	public static string GetTextUTF8(this TextAsset textAsset) { throw new System.NotImplementedException(); }
+	public static string GetTextUTF8(this TextAsset textAsset)
+	{
+		return textAsset.text;
+	}
 }
+
 public static class Vector3Extension
 {
-	public static Vector3 SetX(this Vector3 v, float x) { throw new System.NotImplementedException(); }
-	public static Vector3 SetY(this Vector3 v, float y) { throw new System.NotImplementedException(); }
-	public static Vector3 SetZ(this Vector3 v, float z) { throw new System.NotImplementedException(); }
+	public static Vector3 SetX(this Vector3 v, float x) { v.x = x; return v; }
+	public static Vector3 SetY(this Vector3 v, float y) { v.y = y; return v; }
+	public static Vector3 SetZ(this Vector3 v, float z) { v.z = z; return v; }
 }

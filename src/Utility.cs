@@ -18,9 +18,20 @@ public static class ResetCenter
 }
 public static class TimeUtil
 {
-	public static DateTime GetDateTimeUTC(int unixTime) { throw new System.NotImplementedException(); }
-	public static int GetUnixTime(DateTime dateTime) { throw new System.NotImplementedException(); }
-	public static int GetNowTime() { throw new System.NotImplementedException(); }
+	public static DateTime GetDateTimeUTC(int unixTime)
+	{
+		return DateTimeOffset.FromUnixTimeSeconds(unixTime).UtcDateTime;
+	}
+
+	public static int GetUnixTime(DateTime dateTime)
+	{
+		return (int)new DateTimeOffset(DateTime.SpecifyKind(dateTime, DateTimeKind.Utc)).ToUnixTimeSeconds();
+	}
+
+	public static int GetNowTime()
+	{
+		return GetUnixTime(DateTime.UtcNow);
+	}
 }
 public class LocalFile
 {
@@ -34,15 +45,35 @@ public static class ParseUtil
 {
 	public static class Int
 	{
-		public static int SafeParse(string text, int defaultValue) { throw new System.NotImplementedException(); }
-		public static int? TryParse(string text) { throw new System.NotImplementedException(); }
+		public static int SafeParse(string text, int defaultValue)
+		{
+			int value;
+			return int.TryParse(text, out value) ? value : defaultValue;
+		}
+
+		public static int? TryParse(string text)
+		{
+			int value;
+			return int.TryParse(text, out value) ? value : (int?)null;
+		}
 	}
 }
+
+/// <summary>
+/// Steps through an enum's values in declaration order, wrapping at either end.
+/// </summary>
 public static class Enum<T>
 {
 	public static class Iterator
 	{
-		public static T GetNext(T value) { throw new System.NotImplementedException(); }
-		public static T GetPreview(T value) { throw new System.NotImplementedException(); }
+		public static T GetNext(T value) { return Step(value, 1); }
+		public static T GetPreview(T value) { return Step(value, -1); }
+
+		private static T Step(T value, int delta)
+		{
+			T[] values = (T[])Enum.GetValues(typeof(T));
+			int index = Array.IndexOf(values, value);
+			return values[(index + delta + values.Length) % values.Length];
+		}
 	}
 }

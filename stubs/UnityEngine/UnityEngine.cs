@@ -111,6 +111,8 @@ namespace UnityEngine
 	}
 	public class TextAsset : Object
 	{
+		public TextAsset(string text) { this.text = text; }
+		public string text { get; private set; }
 	}
 	public class Texture : Object
 	{
