@@ -17,6 +17,7 @@ public class PlayerHost
 	string levelMessage;
 	// The tappable objects of the last screen, by number.
 	List<GameObject> numbered = new List<GameObject>();
+	static Dictionary<Type, bool> onClick = new Dictionary<Type, bool>();
 
 	// Loads the scene as the engine would (Awake runs); frames start with RunUntilIdle.
 	public PlayerHost()
@@ -111,25 +112,18 @@ public class PlayerHost
 		}
 		List<Item> items = new List<Item>();
 		List<GameObject> tappables = new List<GameObject>();
-		numbered = new List<GameObject>();
 		foreach (GameObject root in Engine.RootObjects)
 		{
 			foreach (BoxCollider box in root.GetComponentsInChildren<BoxCollider>())
 			{
 				GameObject go = box.gameObject;
 				UIInput input = go.GetComponent<UIInput>();
-				if (input == null && !AnswersOnClick(go))
+				if (input != null || AnswersOnClick(go))
 				{
-					continue;
+					tappables.Add(go);
+					string text = input != null ? Text(input.label, input.text) : Text(go.GetComponentInChildren<UILabel>(), go.name);
+					items.Add(new Item(go.transform, text) { tappable = go, input = input != null, enabled = box.enabled });
 				}
-				tappables.Add(go);
-				if (box.enabled)
-				{
-					numbered.Add(go);
-				}
-				string mark = box.enabled ? numbered.Count.ToString() : "-";
-				string text = input != null ? "<" + mark + "> " + Text(input.label, input.text) : "[" + mark + "] " + Text(go.GetComponentInChildren<UILabel>(), go.name);
-				items.Add(new Item(go.transform, text));
 			}
 		}
 		foreach (GameObject root in Engine.RootObjects)
@@ -142,18 +136,29 @@ public class PlayerHost
 				}
 			}
 		}
-		// Rows: an item joins the row whose first item's height range holds its middle.
+		// Rows: an item joins the row whose first item's height range holds its middle. Tappables
+		// are numbered in reading order.
 		items = items.OrderByDescending(i => i.top).ThenBy(i => i.left).ToList();
+		numbered = new List<GameObject>();
 		StringBuilder screen = new StringBuilder();
 		for (int start = 0; start < items.Count;)
 		{
-			Item first = items[start];
 			int end = start + 1;
-			while (end < items.Count && items[end].middle >= first.bottom)
+			while (end < items.Count && items[end].middle >= items[start].bottom)
 			{
 				end++;
 			}
-			screen.AppendLine(string.Join("  ", items.GetRange(start, end - start).OrderBy(i => i.left).Select(i => i.text)));
+			List<string> row = new List<string>();
+			foreach (Item item in items.GetRange(start, end - start).OrderBy(i => i.left))
+			{
+				if (item.enabled)
+				{
+					numbered.Add(item.tappable);
+				}
+				string mark = item.enabled ? numbered.Count.ToString() : "-";
+				row.Add(item.tappable == null ? item.text : item.input ? "<" + mark + "> " + item.text : "[" + mark + "] " + item.text);
+			}
+			screen.AppendLine(string.Join("  ", row));
 			start = end;
 		}
 		return screen.ToString();
@@ -181,12 +186,18 @@ public class PlayerHost
 	{
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
 		{
-			for (Type type = mb.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+			Type type = mb.GetType();
+			if (!onClick.TryGetValue(type, out bool answers))
 			{
-				if (type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(m => m.Name == "OnClick"))
+				for (Type t = type; t != typeof(MonoBehaviour) && !answers; t = t.BaseType)
 				{
-					return true;
+					answers = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(m => m.Name == "OnClick");
 				}
+				onClick[type] = answers;
+			}
+			if (answers)
+			{
+				return true;
 			}
 		}
 		return false;
@@ -196,6 +207,8 @@ public class PlayerHost
 	{
 		public float top, bottom, middle, left;
 		public string text;
+		public GameObject tappable;
+		public bool input, enabled;
 
 		// Placed by the world rectangle of its widgets.
 		public Item(Transform t, string text)
