@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public class PlayerHost
@@ -32,7 +33,8 @@ public class PlayerHost
 		new GameObject("SceneDebugMenu").AddComponent<SceneDebugMenu>();
 	}
 
-	// Frames until no coroutine runs and the screen stays the same for 30 frames, at most 10 s.
+	// Frames until no coroutine runs, no request waits for the server and the screen stays the
+	// same for 30 frames; at most 10 s.
 	public void RunUntilIdle()
 	{
 		Stopwatch watch = Stopwatch.StartNew();
@@ -41,6 +43,7 @@ public class PlayerHost
 		while (!ended && same < IdleFrames && watch.Elapsed.TotalSeconds < MaxSeconds)
 		{
 			bool running = Engine.RunFrame();
+			running |= GlobalObject.instance != null && GlobalObject.instance.net.state == Net.State.Wait;
 			string screen = Screen();
 			same = screen == last && !running ? same + 1 : 0;
 			last = screen;
@@ -164,9 +167,10 @@ public class PlayerHost
 		return screen.ToString();
 	}
 
+	// Lines are joined by " / "; coloured text ([rrggbb]...[-]) shows between asterisks.
 	static string Text(UILabel label, string none)
 	{
-		return label == null ? none : label.text.Replace("\n", " / ");
+		return label == null ? none : Regex.Replace(label.text, @"\[[0-9a-fA-F]{6}\](.*?)(\[-\]|$)", "*$1*", RegexOptions.Singleline).Replace("\n", " / ");
 	}
 
 	static bool Under(Transform t, List<GameObject> objects)
