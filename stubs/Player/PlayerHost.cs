@@ -170,7 +170,7 @@ public class PlayerHost
 	// Lines are joined by " / "; coloured text ([rrggbb]...[-]) shows between asterisks.
 	static string Text(UILabel label, string none)
 	{
-		return label == null ? none : Regex.Replace(label.text, @"\[[0-9a-fA-F]{6}\](.*?)(\[-\]|$)", "*$1*", RegexOptions.Singleline).Replace("\n", " / ");
+		return label == null ? none : Regex.Replace(label.text.Trim(), @"\[[0-9a-fA-F]{6}\](.*?)(\[-\]|$)", "*$1*", RegexOptions.Singleline).Replace("\n", " / ");
 	}
 
 	static bool Under(Transform t, List<GameObject> objects)
