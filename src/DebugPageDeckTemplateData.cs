@@ -1,11 +1,10 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using UnityEngine;
 
+// The deck packages of DebugPageDeckTemplate, read from Resources "DeckTemplates".
 public class DebugPageDeckTemplateData
 {
 	public List<Package> packages;
+
 	public class UnitInfo
 	{
 		public int id;
@@ -14,6 +13,7 @@ public class DebugPageDeckTemplateData
 		public int ability;
 		public int lpt;
 	}
+
 	public class Package
 	{
 		public string name;

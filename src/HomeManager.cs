@@ -1,13 +1,29 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 
+// The home screen's manager: the debug menu asks it to go home and to delete the user.
 public class HomeManager : TS.Singleton<HomeManager>
 {
-	public void TransitTo(TransitMode mode) { }
-	public void StartDebugUserDelete() { }
-	public void OnTutorialEnd() { }
+	public void TransitTo(TransitMode mode)
+	{
+		GlobalObject.instance.transitMode = mode;
+		Application.LoadLevel("Home");
+	}
+
+	// Deletes the user on the server, then forgets the local account and reloads home.
+	public void StartDebugUserDelete()
+	{
+		GlobalObject.instance.net.ReadyDebugJSON("user/delete").Run(res =>
+		{
+			ResetCenter.ResetAccount();
+			Application.LoadLevel("Home");
+		});
+	}
+
+	public void OnTutorialEnd()
+	{
+		TutorialController.instance.TryEnterTutorial(TutorialController.Type.None);
+	}
+
 	public class PageViewUnit
 	{
 		public enum Type
@@ -16,11 +32,22 @@ public class HomeManager : TS.Singleton<HomeManager>
 		}
 	}
 }
+
 namespace TS
 {
-	public class Singleton<T>
+	// One component of type T; the last one awoken is the instance.
+	public class Singleton<T> : MonoBehaviour where T : Singleton<T>
 	{
-		public static T Instance { get; }
-		public static bool IsExist() { throw new System.NotImplementedException(); }
+		public static T Instance { get; private set; }
+
+		public static bool IsExist()
+		{
+			return Instance != null;
+		}
+
+		protected virtual void Awake()
+		{
+			Instance = (T)this;
+		}
 	}
 }
