@@ -3,18 +3,48 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Clears parts of the data kept on the device; each method clears the part it names and saves.
+/// </summary>
 public static class ResetCenter
 {
-	public static void ResetFavoriteUnits() { }
-	public static void ResetFavoriteFriends() { }
-	public static void ResetNewunits() { }
-	public static void ResetKnownIds() { }
-	public static void ResetDownload() { }
-	public static void ResetBattleMilestone() { }
-	public static void ResetStageClearInfo() { }
-	public static void ResetAccount() { }
-	public static void ResetAll() { }
-	public static void ResetPlayerInfo() { }
+	static PlayerInfo info { get { return GlobalObject.instance.playerInfo; } }
+
+	public static void ResetFavoriteUnits() { info.favoriteUnits.Clear(); info.Save(); }
+	public static void ResetFavoriteFriends() { info.favoriteFriends.Clear(); info.Save(); }
+	public static void ResetNewunits() { info.newUnits.Clear(); info.Save(); }
+	public static void ResetKnownIds() { info.knownIds.Clear(); info.Save(); }
+	public static void ResetDownload() { LocalFile.Version.Delete(); }
+	public static void ResetBattleMilestone() { info.battleMilestone = 0; info.Save(); }
+	public static void ResetStageClearInfo() { info.stageClearInfos.Clear(); info.Save(); }
+
+	/// <summary>The account: uuid and ckey.</summary>
+	public static void ResetAccount()
+	{
+		info.uuid = string.Empty;
+		info.ckey = string.Empty;
+		info.Save();
+	}
+
+	/// <summary>Everything kept on the device.</summary>
+	public static void ResetAll()
+	{
+		ResetPlayerInfo();
+		ResetDownload();
+	}
+
+	/// <summary>All of the player's part kept on the device.</summary>
+	public static void ResetPlayerInfo()
+	{
+		info.birthDay2 = string.Empty;
+		info.favoriteUnits.Clear();
+		info.favoriteFriends.Clear();
+		info.newUnits.Clear();
+		info.knownIds.Clear();
+		info.battleMilestone = 0;
+		info.stageClearInfos.Clear();
+		ResetAccount();
+	}
 }
 public static class TimeUtil
 {
@@ -35,10 +65,28 @@ public static class TimeUtil
 }
 public class LocalFile
 {
+	/// <summary>
+	/// The UTC (unix seconds) of the downloaded data's version, kept in a file; 0 when there is none.
+	/// </summary>
 	public static class Version
 	{
-		public static int GetUTC() { throw new System.NotImplementedException(); }
-		public static void SetUTC(int utc) { }
+		static string path { get { return System.IO.Path.Combine(Application.persistentDataPath, "Version.txt"); } }
+
+		public static int GetUTC()
+		{
+			return System.IO.File.Exists(path) ? int.Parse(System.IO.File.ReadAllText(path)) : 0;
+		}
+
+		public static void SetUTC(int utc)
+		{
+			System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+			System.IO.File.WriteAllText(path, utc.ToString());
+		}
+
+		public static void Delete()
+		{
+			System.IO.File.Delete(path);
+		}
 	}
 }
 public static class ParseUtil
