@@ -154,8 +154,15 @@ namespace GameServer
 				}
 				byte[] bytes = Encoding.UTF8.GetBytes(json);
 				c.Response.ContentType = "application/json; charset=utf-8";
-				c.Response.OutputStream.Write(bytes, 0, bytes.Length);
-				c.Response.Close();
+				try
+				{
+					c.Response.OutputStream.Write(bytes, 0, bytes.Length);
+					c.Response.Close();
+				}
+				catch (Exception)
+				{
+					// The client has gone.
+				}
 			}
 		}
 
