@@ -83,9 +83,10 @@ public class DebugPageDeckTemplate : DebugPageBase
         var adds = new List<ResUnit>();
         foreach (var unit in units)
         {
-            var hash = new Hashtable();
+            // Filled by the call: "success", and "resData" (the added ResUnit). A refused ID leaves it false.
+            var hash = new Hashtable { { "success", false } };
             // One unit per call, with its own level, skill, ability and lpt.
-            yield return StartCoroutine(pageUnitFilter.TaskAddMultiUnits(new List<int> { unit.id }, unit.lv, unit.skill, unit.ability, unit.lpt, 1));
+            yield return StartCoroutine(pageUnitFilter.TaskAddMultiUnits(new List<int> { unit.id }, unit.lv, unit.skill, unit.ability, unit.lpt, 1, hash));
             if ((bool)hash["success"])
             {
                 ResUnit resData = (ResUnit)hash["resData"];

@@ -442,7 +442,7 @@ public partial class DebugPageUnitFilter : DebugPageBase
     }
 
     // ユニットを入手する
-    public IEnumerator TaskAddMultiUnits(List<int> unitIds, int unitLevel, int unitSkillLevel, int unitAbilityLevel, int limitedPoint, int unitCount)
+    public IEnumerator TaskAddMultiUnits(List<int> unitIds, int unitLevel, int unitSkillLevel, int unitAbilityLevel, int limitedPoint, int unitCount, Hashtable hash = null)
     {
         GlobalObject go = GlobalObject.instance;
         UILabel label = GetMessageLabel();
@@ -483,7 +483,7 @@ public partial class DebugPageUnitFilter : DebugPageBase
         }
         // The member count is read before the request so the result can show before -> after.
         int oldUnitCount = go.playerInfo.members.Count;
-        DebugPageTaskUtil.AsyncTask<bool> task = DebugPageTaskUtil.Task.CreateAsyncTaskAddMultiUnits(unitDatas);
+        DebugPageTaskUtil.AsyncTask<bool> task = DebugPageTaskUtil.Task.CreateAsyncTaskAddMultiUnits(unitDatas, hash);
         StartCoroutine(task.taskCreator());
         label.text = "通信中...";
         while (!task.isDone)

@@ -332,6 +332,46 @@ public class DebugPageUnitMaker : DebugPageBase
         ChangeAllWidgetEnable(true);
     }
 
+    /// <summary>
+    /// Creates unitCount units of unitID at unitLevel (capped at the unit's max level, as the name
+    /// label shows it) and writes the owned count before and after to Message.
+    /// </summary>
+    private void OnCreate()
+    {
+        safety = SafetyMode.None;
+        UpdateUI();
+        StartCoroutine(TaskCreateUnits());
+    }
+
+    private IEnumerator TaskCreateUnits()
+    {
+        GlobalObject go = GlobalObject.instance;
+        UILabel label = pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>();
+
+        int level = Mathf.Clamp(unitLevel, 1, go.units[unitID].maxLevel);
+        List<DebugPageTaskUtil.Task.UnitData> units = new List<DebugPageTaskUtil.Task.UnitData>();
+        for (int i = 0; i < unitCount; ++i)
+        {
+            units.Add(new DebugPageTaskUtil.Task.UnitData(unitID, level, 1, 0, 0));
+        }
+
+        label.text = "ユニットを作成中...";
+        ChangeAllWidgetEnable(false);
+
+        int oldUnitCount = go.playerInfo.members.Count;
+        DebugPageTaskUtil.AsyncTask<bool> task = DebugPageTaskUtil.Task.CreateAsyncTaskAddMultiUnits(units);
+        StartCoroutine(task.taskCreator());
+        while (!task.isDone)
+        {
+            yield return null;
+        }
+
+        label.text = string.IsNullOrEmpty(task.error) ? "完了.ﾕﾆｯﾄ数:\n" + oldUnitCount + " -> " + go.playerInfo.members.Count : "[ff0000]" + task.error;
+
+        // Re-enabled here because no page rebuild follows.
+        ChangeAllWidgetEnable(true);
+    }
+
     private void Validate()
     {
         unitID = Mathf.Clamp(unitID, 0, 4999);
