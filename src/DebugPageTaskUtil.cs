@@ -35,17 +35,25 @@ namespace DebugPageTaskUtil
 			second();
 		}
 
-		/// <summary>Runs task until it ends or seconds have passed, then next.</summary>
+		/// <summary>
+		/// Runs task until it ends. If it is still running after seconds, it is left and next runs
+		/// instead (DebugPageFriendEdit's resync: run after every task it would reset the dials that
+		/// TaskOnApplyLeader applies next).
+		/// </summary>
 		public static IEnumerator Timeout(IEnumerator task, IEnumerator next, float seconds)
 		{
 			Stopwatch clock = Stopwatch.StartNew();
-			while (clock.Elapsed.TotalSeconds < seconds && task.MoveNext())
+			while (task.MoveNext())
 			{
+				if (clock.Elapsed.TotalSeconds >= seconds)
+				{
+					while (next.MoveNext())
+					{
+						yield return next.Current;
+					}
+					yield break;
+				}
 				yield return task.Current;
-			}
-			while (next.MoveNext())
-			{
-				yield return next.Current;
 			}
 		}
 	}
