@@ -1,0 +1,30 @@
+using Xunit;
+
+public class MainMenuTests
+{
+	[Fact]
+	public void StartShowsMainMenuWithOnlyUserMenuUsable()
+	{
+		using (var s = new Session(auth: false))
+		{
+			Assert.True(GlobalObject.instance.isLoadGameDataFinished);
+			Assert.True(s.Usable("ユーザー"));
+			Assert.False(s.Usable("ユニット作成"));
+		}
+	}
+
+	[Fact]
+	public void AuthLoadsPlayerAndUnlocksMenu()
+	{
+		using (var s = new Session(auth: false))
+		{
+			s.Tap("ユーザー");
+			s.Tap("認証");
+			Assert.Contains("完了", s.screen);
+			Assert.Equal(s.user.akey, GlobalObject.instance.net.akey);
+			s.Tap("もどる");
+			Assert.True(s.Usable("ユニット作成"));
+			Assert.True(s.Usable("リセット"));
+		}
+	}
+}
