@@ -1,0 +1,217 @@
+// The rules under every page: PageLayout's parsing, layout and callbacks, the number dial, the
+// network failure path and the server's refusals the jobs rely on.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using UnityEngine;
+using Xunit;
+
+public class RuleTests
+{
+	class Receiver : MonoBehaviour
+	{
+		public List<object> got = new List<object>();
+		void OnA() { got.Add("A"); }
+		void OnP(string p) { got.Add(p); }
+		void OnGo(GameObject go) { got.Add(go); }
+	}
+
+	// A PageLayout of its own with a callback target "A", built from the design as a page builds it.
+	static PageLayout Build(string design, out Receiver receiver)
+	{
+		Engine.Clear();
+		new GameObject("Camera").AddComponent<UICamera>();
+		PageLayout layout = new GameObject("PageLayout").AddComponent<PageLayout>();
+		layout.layoutRoot = new GameObject("LayoutRoot").transform;
+		layout.layoutRoot.parent = layout.transform;
+		receiver = new GameObject("A").AddComponent<Receiver>();
+		layout.targets.Add(new PageLayout.TargetDatabase { name = "A", instance = receiver.gameObject });
+		layout.StartCoroutine(BuildTask(layout, design.Replace("\r", "")));
+		for (int i = 0; i < 10000 && Engine.RunFrame(); i++) { }
+		return layout;
+	}
+
+	static IEnumerator BuildTask(PageLayout layout, string design)
+	{
+		yield return layout.Parse(design);
+		yield return layout.CreateNGUI(layout.layoutRoot);
+	}
+
+	[Fact]
+	public void LayoutParsesOptionsTargetsAndSkipsBadLines()
+	{
+		PageLayout layout = Build(@"Widget,Button,Handle,B0,Text,Zero,Callback,OnA
+Default,Target,A
+Widget,Button,Handle,B1,Text,One,Callback,OnA,Width,200,Height,60
+Widget,Button,Handle,B2,Text,Two,Callback,OnP,Param,7,Color,red
+Widget,Label,Handle,Dup,Text,Hi,Width,100,Height,45
+Nonsense,line
+Widget,Button,Handle,Bad,Width,abc,Text,Lost
+Layout,BeginHorizontal
+Widget,Button,Handle,H1,Text,H,Callback,OnA
+Layout,EndVertical
+Widget,Button,Handle,H2,Text,H,Callback,OnA,Target,None
+Layout,EndHorizontal
+Widget,Label,Handle,Dup,Text,Again
+Widget,Input,Handle,I1,Callback,OnP,Validator,IntField,Width,100,Height,45
+Widget,Input,Handle,I2,Callback,OnGo,SubmitType,GameObject,Width,100,Height,45", out Receiver receiver);
+		try
+		{
+			PageLayout.Widget b0 = layout.GetWidget("B0").widget, b1 = layout.GetWidget("B1").widget, b2 = layout.GetWidget("B2").widget;
+			Assert.Equal("", b0.callbackTarget);
+			Assert.Equal(new object[] { "A", "One", 200f, 200f, 60f, 60f }, new object[] { b1.callbackTarget, b1.text, b1.width, b1.maxWidth, b1.height, b1.minHeight });
+			Assert.Equal("7", b2.callbackParam);
+			Assert.Contains(b2.extentions, e => e.key == "Color" && e.value == "red");
+			// The faulty line keeps what was read before the fault; the lines after it are parsed.
+			PageLayout.Widget bad = layout.GetWidget("Bad").widget;
+			Assert.Null(bad.text);
+			Assert.Equal(-1f, bad.width);
+			// A mismatched End is ignored: H2 stays in the horizontal layout, the label after it is back in the root.
+			PageLayout.Widget h2 = layout.GetWidget("H2").widget;
+			Assert.Same(layout.GetWidget("H1").widget.parentWidget, h2.parentWidget);
+			Assert.Equal(PageLayout.LayoutMode.Hozirontal, h2.parentWidget.layoutMode);
+			Assert.Equal(2, layout.GetWidgets("Dup").Length);
+			Assert.Null(layout.GetWidget("Missing"));
+			Assert.Null(layout.GetWidgets("Dup")[0].widget.parentWidget.parentWidget);
+			Assert.Null(layout.GetWidgets("Dup")[1].widget.parentWidget.parentWidget);
+
+			// Taps: no target (B0) or an unknown one (H2) sends nothing; Param goes along when given.
+			foreach (string handle in new[] { "B0", "B1", "H2", "B2" })
+			{
+				UICamera.Click(layout.GetWidget(handle).gameObject);
+			}
+			Assert.Equal(new object[] { "A", "7" }, receiver.got.ToArray());
+			receiver.got.Clear();
+			layout.GetWidgetComponent<UIInput>("I1").Submit("4x-2");
+			layout.GetWidgetComponent<UIInput>("I2").Submit("typed");
+			Assert.Equal("42", layout.GetWidgetComponent<UIInput>("I1").text);
+			Assert.Equal(new object[] { "42", layout.GetWidget("I2").gameObject }, receiver.got.ToArray());
+		}
+		finally
+		{
+			Engine.Clear();
+		}
+	}
+
+	[Fact]
+	public void LayoutStacksByMeasuredSizeAndSharesLeftoverSpace()
+	{
+		PageLayout layout = Build(@"Layout,BeginVertical,Height,420
+Widget,Button,Handle,V1,Text,A,Width,100,Height,60
+Layout,Space,20
+Widget,Button,Handle,V2,Text,B,Width,100,Height,50
+Layout,FlexibleSpace
+Widget,Button,Handle,V3,Text,C,Width,100,Height,50
+Layout,FlexibleSpace
+Widget,Button,Handle,V4,Text,D,Width,100,Height,50
+Layout,EndVertical
+Layout,BeginHorizontal,Width,600
+Widget,Button,Handle,H1,Text,E,Width,100,Height,60
+Layout,Space,30
+Layout,FlexibleSpace
+Widget,Button,Handle,H2,Text,F,Width,150,Height,60
+Layout,EndHorizontal", out Receiver receiver);
+		try
+		{
+			Func<string, Vector3> at = handle => layout.GetWidget(handle).transform.localPosition;
+			// 60 + 20 + 50 + 50 + 50 = 230 used of 420: the two flexible gaps take 95 each.
+			Assert.Equal(new[] { 0f, -80f, -225f, -370f }, new[] { at("V1").y, at("V2").y, at("V3").y, at("V4").y });
+			// The horizontal row starts under the whole vertical block (its last button ends at -420).
+			Assert.Equal(-420f, layout.GetWidget("H1").transform.parent.localPosition.y);
+			// 100 + 30 + 150 = 280 used of 600: the gap takes 320.
+			Assert.Equal(new[] { 0f, 450f }, new[] { at("H1").x, at("H2").x });
+		}
+		finally
+		{
+			Engine.Clear();
+		}
+	}
+
+	[Fact]
+	public void DialShiftsSelectedDigitWithinBounds()
+	{
+		var dial = new DebugPageUtil.UintDialEditor { minValue = 1, maxValue = 999, value = 5 };
+		dial.ShiftRank(-1);
+		dial.ShiftValue(1);
+		Assert.Equal(15, dial.value);
+		Assert.Equal("[ff0000]1[-]5", dial.ToNGUIString());
+		dial.ShiftRank(-1);
+		dial.ShiftRank(-1);
+		Assert.Equal(2, dial.rank);
+		Assert.Equal("[ff0000]0[-]15", dial.ToNGUIString());
+		dial.ShiftValue(-1);
+		Assert.Equal(1, dial.value);
+		dial.ShiftValue(9);
+		dial.ShiftValue(9);
+		Assert.Equal(999, dial.value);
+		dial.ShiftRank(1);
+		dial.ShiftRank(1);
+		dial.ShiftRank(1);
+		Assert.Equal(0, dial.rank);
+		dial.SetValue(5000);
+		Assert.Equal(999, dial.GetSafeValue());
+		Assert.Equal("99[ff0000]9[-]", dial.ToNGUIString());
+		dial.SetValue(0);
+		dial.Validate();
+		Assert.Equal(1, dial.value);
+	}
+
+	// Runs frames until the request leaves Wait; fails rather than waiting for ever.
+	static void Await(AppNet net)
+	{
+		Stopwatch watch = Stopwatch.StartNew();
+		while (net.state == Net.State.Wait)
+		{
+			Assert.True(watch.Elapsed.TotalSeconds < 15, "request still waiting");
+			Engine.RunFrame();
+		}
+	}
+
+	[Fact]
+	public void RequestsWithServerStoppedFailAndReachTheCaller()
+	{
+		using (var s = new Session())
+		{
+			AppNet net = GlobalObject.instance.net;
+			s.server.Stop();
+			ResBase res = null;
+			ResGetPlayerData data = new ResGetPlayerData();
+			net.ReadyDebug("getdata").Run(r => res = r);
+			net.ReadyDebug("getdata").RunBy<ResGetPlayerData>(r => data = r);
+			Await(net);
+			Assert.Equal(Net.State.Failed, net.state);
+			Assert.NotEqual(0, res.res);
+			Assert.Null(data);
+			net.StartGetPlayerData();
+			Await(net);
+			Assert.Equal(Net.State.Failed, net.state);
+		}
+	}
+
+	[Fact]
+	public void ServerRefusalsReachTheCaller()
+	{
+		using (var s = new Session(auth: false))
+		{
+			AppNet net = GlobalObject.instance.net;
+			var got = new List<int>();
+			// No akey: a debug call gets the refusal, a game call ends Failed.
+			net.ReadyDebug("getdata").Run(r => got.Add(r.res));
+			Await(net);
+			net.StartGetPlayerData();
+			Await(net);
+			Assert.Equal(Net.State.Failed, net.state);
+			net.StartAuth();
+			Await(net);
+			Assert.Equal(Net.State.Succeeded, net.state);
+			net.ReadyDebug("addunit").AddParam("unitId", 999999).Run(r => got.Add(r.res));
+			Await(net);
+			net.ReadyDebug("modunit/level").AddParam("no", 12345).AddParam("level", 5).Run(r => got.Add(r.res));
+			Await(net);
+			Assert.Equal(3, got.Count);
+			Assert.DoesNotContain(0, got);
+			Assert.Empty(s.user.units);
+		}
+	}
+}
