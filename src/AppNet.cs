@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net.Http;
 using UnityEngine;
@@ -38,9 +37,9 @@ public enum Phase
 
 /// <summary>
 /// The game's network component. A request is an HTTP POST of form fields to serverUrl + path; the
-/// reply is a JSON object whose "res" is 0 on success. Replies are handed over on the main thread in
-/// Update: the callback runs first, then state leaves Wait (Succeeded, or Failed when no reply came
-/// or a game call was refused).
+/// reply is a JSON object whose "res" is 0 on success. Each request waits for its reply in a coroutine,
+/// as a download does in the engine, and hands it over on the main thread: the callback runs first,
+/// then state leaves Wait (Succeeded, or Failed when no reply came or a game call was refused).
 /// </summary>
 public class AppNet : Net
 {
@@ -55,7 +54,6 @@ public class AppNet : Net
 	public ResTutorialMain resTutorialMain { get; private set; }
 	public ResLoginBonusInfo resLoginBonusInfo { get; private set; }
 
-	readonly ConcurrentQueue<Action> replies = new ConcurrentQueue<Action>();
 	int pending;
 	string lastJson = FailedJson;
 
@@ -81,15 +79,6 @@ public class AppNet : Net
 		serverUrl = (string)JsonMapper.ToObject(Resources.Load<TextAsset>("Settings").text)["serverUrl"];
 	}
 
-	void Update()
-	{
-		Action reply;
-		while (replies.TryDequeue(out reply))
-		{
-			reply();
-		}
-	}
-
 	/// <summary>
 	/// Posts the fields (and akey when known) to serverUrl + path. onReply gets the reply's json, or
 	/// null when no reply came or, for a game call, the reply's res is not 0.
@@ -103,20 +92,29 @@ public class AppNet : Net
 		}
 		pending++;
 		state = State.Wait;
-		http.PostAsync(serverUrl + path, new FormUrlEncodedContent(form)).ContinueWith(t =>
+		StartCoroutine(TaskReply(http.PostAsync(serverUrl + path, new FormUrlEncodedContent(form)).ContinueWith(t =>
 		{
-			string json = null;
 			try
 			{
-				json = t.Result.Content.ReadAsStringAsync().Result;
+				string json = t.Result.Content.ReadAsStringAsync().Result;
 				JsonMapper.ToObject(json);
+				return json;
 			}
 			catch (Exception)
 			{
-				json = null;
+				return null;
 			}
-			replies.Enqueue(() => Finish(json, gameCall, onReply));
-		});
+		}), gameCall, onReply));
+	}
+
+	IEnumerator TaskReply(System.Threading.Tasks.Task<string> post, bool gameCall, Action<string> onReply)
+	{
+		do
+		{
+			yield return null;
+		}
+		while (!post.IsCompleted);
+		Finish(post.Result, gameCall, onReply);
 	}
 
 	void Finish(string json, bool gameCall, Action<string> onReply)

@@ -33,8 +33,7 @@ public class PlayerHost
 		new GameObject("SceneDebugMenu").AddComponent<SceneDebugMenu>();
 	}
 
-	// Frames until no coroutine runs, no request waits for the server and the screen stays the
-	// same for 30 frames; at most 10 s.
+	// Frames until no coroutine runs and the screen stays the same for 30 frames, at most 10 s.
 	public void RunUntilIdle()
 	{
 		Stopwatch watch = Stopwatch.StartNew();
@@ -43,7 +42,6 @@ public class PlayerHost
 		while (!ended && same < IdleFrames && watch.Elapsed.TotalSeconds < MaxSeconds)
 		{
 			bool running = Engine.RunFrame();
-			running |= GlobalObject.instance != null && GlobalObject.instance.net.state == Net.State.Wait;
 			string screen = Screen();
 			same = screen == last && !running ? same + 1 : 0;
 			last = screen;
