@@ -5,14 +5,14 @@ public class CUnit : MonoBehaviour
 {
 	int unitId;
 
-	// Unit id; 0 shows nothing.
+	// Unit id; 0 or an unknown id shows nothing.
 	public int charaType
 	{
 		get { return unitId; }
 		set
 		{
 			unitId = value;
-			SetLabel(this, value == 0 ? string.Empty : value + " " + GlobalObject.instance.GetUnit(value).GetName());
+			SetLabel(this, GlobalObject.instance.GetUnit(value) == null ? string.Empty : value + " " + GlobalObject.instance.GetUnit(value).GetName());
 		}
 	}
 
