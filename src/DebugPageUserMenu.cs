@@ -178,7 +178,9 @@ public class DebugPageUserMenu : DebugPageBase
 	//--------------------------------
 	void OnAuth ()
 	{
-		StartCoroutine (TaskAuth2 ());
+		// TaskAuth2 re-enables the widgets through the base method; this page's own call makes
+		// isEnable follow, so the back key works after authenticating.
+		StartCoroutine (MargeEnumerator (TaskAuth2 (), ActionToEnumerator (() => ChangeAllWidgetEnable (true))));
 	}
 
 	/// <summary>
