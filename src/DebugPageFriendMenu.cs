@@ -22,7 +22,8 @@ public class DebugPageFriendMenu : DebugPageBase
 
 	/// <summary>
 	/// Waits for any earlier request, sends the debug invitation, waits again, then re-enables
-	/// input and refreshes player data.
+	/// input, refreshes player data, then names the new friend (after the refresh, which writes
+	/// its own "完了").
 	/// </summary>
 	public IEnumerator TaskFriendCreate()
 	{
@@ -54,11 +55,11 @@ public class DebugPageFriendMenu : DebugPageBase
 		// 入力を許可
 		ChangeAllWidgetEnable(true);
 
-		// メッセージ
-		pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>().text = "完了：" + resDebug.friend_name + " からフレンド申請が届きました";
-
 		// 自分の情報を再取得
 		yield return StartCoroutine(TaskGetPlayerDataLegacy());
+
+		// メッセージ
+		pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>().text = "完了：" + resDebug.friend_name + " からフレンド申請が届きました";
 	}
 
 	void Validate()
