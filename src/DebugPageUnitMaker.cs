@@ -328,8 +328,9 @@ public class DebugPageUnitMaker : DebugPageBase
 
         pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>().text = "完了";
 
-        // Re-enabled here because no page rebuild follows.
+        // Re-enabled here because no page rebuild follows; UpdateUI disables create again for an ID with no data.
         ChangeAllWidgetEnable(true);
+        UpdateUI();
     }
 
     /// <summary>
