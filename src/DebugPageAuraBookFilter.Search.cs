@@ -7,34 +7,10 @@ using UnityEngine;
 // The aura book filter's search: finding books and laying out the results.
 public partial class DebugPageAuraBookFilter
 {
-	/// <summary>Result rows shown; the page has no paging handlers, so longer results show their first rows.</summary>
-	private const int resultRows = 10;
-
-	/// <summary>
-	/// Keeps the #MODE_ID_START#/#MODE_NAME_START#/#MODE_EXPLANATION_START# block of the current
-	/// mode and drops the others, fills #SEARCH_MODE#, #SEARCH_NAME#, #RESULT_COUNT# and repeats the
-	/// #RESULT_START# row per found book with #RESULT_ID# and #RESULT_DESC#.
-	/// </summary>
 	protected override string DesignConverter(string source)
 	{
-		foreach (SearchFilterMode mode in Enum.GetValues(typeof(SearchFilterMode)))
-		{
-			string name = "MODE_" + mode.ToString().ToUpper();
-			string block = DebugPageUtil.ExtractBlock(ref source, name);
-			source = source.Replace("#" + name + "_REPLACED#", mode == searchFilterMode ? block : string.Empty);
-		}
-		string row = DebugPageUtil.ExtractBlock(ref source, "RESULT");
-		string rows = string.Empty;
-		foreach (AuraBook.AuraBookData found in auraBooks.Take(resultRows))
-		{
-			AuraBook.IAuraBookData book = go.GetAuraBook(found.GetSeqID());
-			rows += row.Replace("#RESULT_ID#", book.GetSeqID().ToString()).Replace("#RESULT_DESC#", "ID:" + book.GetSeqID() + " " + book.GetName() + " ☆" + book.GetRare());
-		}
-		source = source.Replace("#RESULT_REPLACED#", rows);
-		source = source.Replace("#RESULT_COUNT#", auraBooks.Count + "件" + (auraBooks.Count > resultRows ? "(先頭" + resultRows + "件)" : ""));
-		source = source.Replace("#SEARCH_MODE#", GetSearchFilterModeName(searchFilterMode));
-		// A comma would split the design line.
-		return source.Replace("#SEARCH_NAME#", searchName.Replace(",", ""));
+		List<KeyValuePair<int, string>> results = auraBooks.Select(found => go.GetAuraBook(found.GetSeqID())).Select(book => new KeyValuePair<int, string>(book.GetSeqID(), "ID:" + book.GetSeqID() + " " + book.GetName() + " ☆" + book.GetRare())).ToList();
+		return DebugPageUtil.ConvertSearchResults(source, searchFilterMode, GetSearchFilterModeName(searchFilterMode), searchName, results);
 	}
 
 	// Only digits can be typed into the ID input.

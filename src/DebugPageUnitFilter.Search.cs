@@ -7,33 +7,10 @@ using UnityEngine;
 // The unit filter's search: finding units and laying out the results.
 public partial class DebugPageUnitFilter
 {
-	/// <summary>Result rows shown; the page has no paging handlers, so longer results show their first rows.</summary>
-	private const int resultRows = 10;
-
-	/// <summary>
-	/// Keeps the #MODE_NAME_START#/#MODE_ID_START# block of the current mode and drops the other,
-	/// fills #SEARCH_MODE#, #SEARCH_NAME#, #RESULT_COUNT# and repeats the #RESULT_START# row per
-	/// found unit with #RESULT_ID# and #RESULT_DESC#.
-	/// </summary>
 	protected override string DesignConverter(string source)
 	{
-		foreach (SearchFilterMode mode in Enum.GetValues(typeof(SearchFilterMode)))
-		{
-			string name = "MODE_" + mode.ToString().ToUpper();
-			string block = DebugPageUtil.ExtractBlock(ref source, name);
-			source = source.Replace("#" + name + "_REPLACED#", mode == searchFilterMode ? block : string.Empty);
-		}
-		string row = DebugPageUtil.ExtractBlock(ref source, "RESULT");
-		string rows = string.Empty;
-		foreach (Unit unit in units.Take(resultRows))
-		{
-			rows += row.Replace("#RESULT_ID#", unit.id.ToString()).Replace("#RESULT_DESC#", "ID:" + unit.id + " " + unit.nameJP + " ☆" + unit.rare);
-		}
-		source = source.Replace("#RESULT_REPLACED#", rows);
-		source = source.Replace("#RESULT_COUNT#", units.Count + "件" + (units.Count > resultRows ? "(先頭" + resultRows + "件)" : ""));
-		source = source.Replace("#SEARCH_MODE#", GetSearchFilterModeName(searchFilterMode));
-		// A comma would split the design line.
-		return source.Replace("#SEARCH_NAME#", searchName.Replace(",", ""));
+		List<KeyValuePair<int, string>> results = units.Select(unit => new KeyValuePair<int, string>(unit.id, "ID:" + unit.id + " " + unit.nameJP + " ☆" + unit.rare)).ToList();
+		return DebugPageUtil.ConvertSearchResults(source, searchFilterMode, GetSearchFilterModeName(searchFilterMode), searchName, results);
 	}
 
 	// Only digits can be typed into the ID input.
