@@ -121,11 +121,6 @@ namespace GameServer
 			listener.Close();
 		}
 
-		public User FindUser(string name)
-		{
-			return users.Values.FirstOrDefault(u => u.name == name);
-		}
-
 		void Serve()
 		{
 			while (true)
@@ -141,16 +136,13 @@ namespace GameServer
 				}
 				string body = new StreamReader(c.Request.InputStream).ReadToEnd();
 				string json;
-				lock (users)
+				try
 				{
-					try
-					{
-						json = JsonMapper.ToJson(Answer(c.Request.Url.AbsolutePath.TrimStart('/'), HttpUtility.ParseQueryString(body)));
-					}
-					catch (Exception)
-					{
-						json = JsonMapper.ToJson(Fail);
-					}
+					json = JsonMapper.ToJson(Answer(c.Request.Url.AbsolutePath.TrimStart('/'), HttpUtility.ParseQueryString(body)));
+				}
+				catch (Exception)
+				{
+					json = JsonMapper.ToJson(Fail);
 				}
 				byte[] bytes = Encoding.UTF8.GetBytes(json);
 				c.Response.ContentType = "application/json; charset=utf-8";
@@ -177,8 +169,7 @@ namespace GameServer
 		}
 
 		static Dictionary<string, object> Ok(params object[] kv) { return Res(0, kv); }
-		// res 1: no such akey (or ckey); res 2: anything else refused.
-		static Dictionary<string, object> Fail { get { return Res(2); } }
+		static Dictionary<string, object> Fail { get { return Res(1); } }
 
 		static int Now()
 		{
@@ -338,7 +329,7 @@ namespace GameServer
 				me = users.Values.FirstOrDefault(x => x.ckey == f["ckey"]);
 				if (me == null)
 				{
-					return Res(1);
+					return Fail;
 				}
 				me.akey = Guid.NewGuid().ToString("N");
 				me.lastLogin = Now();
@@ -352,7 +343,7 @@ namespace GameServer
 			me = users.Values.FirstOrDefault(x => x.akey != null && x.akey == f["akey"]);
 			if (me == null)
 			{
-				return Res(1);
+				return Fail;
 			}
 			// The target: the user of "uid" (debug calls acting on another user), else the caller.
 			User u = me;
@@ -381,7 +372,7 @@ namespace GameServer
 					{
 						return Fail;
 					}
-					return Ok("units", new List<Member> { AddUnit(u, unit, Int(f, "level", 1), Int(f, "slevel", 1), Int(f, "alevel"), Int(f, "lpt")) });
+					return Ok("units", new List<Member> { AddUnit(u, unit, Int(f, "level"), Int(f, "slevel", 1), Int(f, "alevel"), Int(f, "lpt")) });
 				case "debug/deleteUnits":
 					u.units.Clear();
 					u.decks = new[] { new int[5], new int[5], new int[5] };
@@ -424,7 +415,7 @@ namespace GameServer
 					{
 						return Fail;
 					}
-					u.books[book] = u.books.GetValueOrDefault(book) + Int(f, "count", 1);
+					u.books[book] = u.books.GetValueOrDefault(book) + Int(f, "count");
 					return Ok();
 				case "debug/aurabook/delete":
 					u.books.Clear();
@@ -458,13 +449,13 @@ namespace GameServer
 				case "debug/staminaMax":
 					u.sta = RankValue("rankStamina", u.rank);
 					u.staTime = Now();
-					return Ok("st", u.sta, "st_time", u.staTime);
+					return Ok();
 				case "debug/modFriendPoint":
 					u.fp = Int(f, "fp");
 					return Ok("fp", u.fp);
 				case "debug/addFriendPoint":
 					u.fp += FriendPointStep;
-					return Ok("fp", u.fp);
+					return Ok();
 				case "debug/modJewel":
 					u.jewel = Int(f, "num");
 					return Ok("jewel", u.jewel);
@@ -478,7 +469,7 @@ namespace GameServer
 					return Ok("bt", u.bt);
 				case "debug/extendUnitMax":
 					u.umax += UnitSlotStep;
-					return Ok("umax", u.umax);
+					return Ok();
 				case "debug/user/logincount":
 					u.loginCount = Int(f, "cnt");
 					return Ok();
