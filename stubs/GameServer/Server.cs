@@ -186,9 +186,9 @@ namespace GameServer
 			return master["units"].Cast<JsonData>().FirstOrDefault(u => (int)u["id"] == id);
 		}
 
-		int RankValue(string table, int rank)
+		int MaxStamina(int rank)
 		{
-			return (int)master[table][Math.Clamp(rank - 1, 0, master[table].Count - 1)];
+			return (int)master["rankStamina"][rank - 1];
 		}
 
 		bool Running(int open, int close)
@@ -220,7 +220,7 @@ namespace GameServer
 		{
 			var u = new User { id = nextUserId++, ckey = Guid.NewGuid().ToString("N"), lastLogin = Now(), staTime = Now() };
 			u.name = "USER_" + u.id;
-			u.sta = RankValue("rankStamina", 1);
+			u.sta = MaxStamina(1);
 			users[u.id] = u;
 			return u;
 		}
@@ -433,11 +433,11 @@ namespace GameServer
 					}
 					u.rank = rank;
 					u.exp = 0;
-					u.sta = RankValue("rankStamina", rank);
+					u.sta = MaxStamina(rank);
 					u.staTime = Now();
 					return RankReply(u);
 				case "debug/modExp":
-					u.exp = Math.Clamp(Int(f, "exp"), 0, RankValue("rankExp", u.rank));
+					u.exp = Int(f, "exp");
 					return RankReply(u);
 				case "debug/user/modring":
 					u.ring = Int(f, "ring");
@@ -447,7 +447,7 @@ namespace GameServer
 					u.staTime = Now();
 					return Ok("st", u.sta, "st_time", u.staTime);
 				case "debug/staminaMax":
-					u.sta = RankValue("rankStamina", u.rank);
+					u.sta = MaxStamina(u.rank);
 					u.staTime = Now();
 					return Ok();
 				case "debug/modFriendPoint":
@@ -460,9 +460,9 @@ namespace GameServer
 					u.jewel = Int(f, "num");
 					return Ok("jewel", u.jewel);
 				case "debug/modjem":
-					u.normal = Math.Max(0, u.normal + Int(f, "normal"));
-					u.rare = Math.Max(0, u.rare + Int(f, "rare"));
-					u.special = Math.Max(0, u.special + Int(f, "special"));
+					u.normal += Int(f, "normal");
+					u.rare += Int(f, "rare");
+					u.special += Int(f, "special");
 					return Ok("normal", u.normal, "rare", u.rare, "special", u.special);
 				case "debug/modbattleticket":
 					u.bt = Int(f, "bt");
