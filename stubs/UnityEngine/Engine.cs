@@ -96,11 +96,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void AwakeTree(GameObject go)
-		{
-			foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>()) { Awake(mb); }
-		}
-
 		static void DestroyNow(Object obj)
 		{
 			if (obj.destroyed) { return; }
@@ -175,27 +170,12 @@ namespace UnityEngine
 			return received;
 		}
 
-		// Clones the object's whole GameObject tree; fields are copied and references into the
-		// tree point at the clones. Returns the clone of what was passed.
+		// Clones the GameObject tree of a GameObject or component, fields copied. Returns the clone
+		// of what was passed.
 		internal static Object Clone(Object original)
 		{
-			GameObject source = original is Component c ? c.gameObject : original as GameObject;
-			if (source is null) { return original.Copy(); }
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
-			GameObject clone = CloneTree(source, map);
-			clone.name = source.name + "(Clone)";
-			foreach (Object copy in map.Values)
-			{
-				if (copy is Transform || !(copy is Component)) { continue; }
-				for (Type t = copy.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
-				{
-					foreach (FieldInfo f in t.GetFields(Declared))
-					{
-						if (f.GetValue(copy) is Object o && map.TryGetValue(o, out Object mapped)) { f.SetValue(copy, mapped); }
-					}
-				}
-			}
-			if (clone.activeInHierarchy) { AwakeTree(clone); }
+			CloneTree(original is Component c ? c.gameObject : (GameObject)original, map);
 			return map[original];
 		}
 
@@ -203,7 +183,7 @@ namespace UnityEngine
 		{
 			GameObject go = new GameObject(source.name);
 			go.layer = source.layer;
-			go.active = source.activeSelf;
+			go.active = source.active;
 			Transform from = source.transform, to = go.transform;
 			to.localPosition = from.localPosition;
 			to.localRotation = from.localRotation;

@@ -7,14 +7,9 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		string objectName;
 		internal bool destroyed;
 
-		public string name
-		{
-			get { return this is Component c ? c.gameObject.name : objectName; }
-			set { if (this is Component c) { c.gameObject.name = value; } else { objectName = value; } }
-		}
+		public string name { get; set; }
 
 		// Takes effect at the end of the frame.
 		public static void Destroy(Object obj)
@@ -158,16 +153,14 @@ namespace UnityEngine
 
 		public Transform transform { get; }
 		public int layer { get; set; }
-		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy); } }
 
 		public void SetActive(bool value)
 		{
 			active = value;
-			if (activeInHierarchy) { Engine.AwakeTree(this); }
 		}
 
-		// Awake runs at once when the object is active, else when it becomes active.
+		// Awake runs at once when the object is active, else before its first Start.
 		public T AddComponent<T>() where T : Component
 		{
 			T c = (T)Activator.CreateInstance(typeof(T), true);
