@@ -189,7 +189,7 @@ public class UICamera : MonoBehaviour
 		{
 			if (cam.enabled)
 			{
-				go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+				go.SendMessage("OnClick");
 				return;
 			}
 		}

@@ -148,26 +148,19 @@ namespace UnityEngine
 		}
 
 		// Calls the method on every MonoBehaviour of the object, with the argument when it takes one.
-		internal static bool Deliver(GameObject go, string name, object value, bool hasArg)
+		internal static void Deliver(GameObject go, string name, object value, bool hasArg)
 		{
-			bool received = false;
 			foreach (Component c in go.components.ToArray())
 			{
 				MethodInfo method = c is MonoBehaviour ? Find(c.GetType(), name, hasArg) : null;
-				if (method != null)
-				{
-					received = true;
-					Invoke(c, method, value);
-				}
+				if (method != null) { Invoke(c, method, value); }
 			}
-			return received;
 		}
 
-		internal static bool Broadcast(GameObject go, string name)
+		internal static void Broadcast(GameObject go, string name)
 		{
-			bool received = Deliver(go, name, null, false);
-			foreach (Transform child in go.transform.children.ToArray()) { received |= Broadcast(child.gameObject, name); }
-			return received;
+			Deliver(go, name, null, false);
+			foreach (Transform child in go.transform.children.ToArray()) { Broadcast(child.gameObject, name); }
 		}
 
 		// Clones the GameObject tree of a GameObject or component, fields copied. Returns the clone

@@ -210,39 +210,23 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName)
 		{
-			Received(Engine.Deliver(this, methodName, null, false), methodName, SendMessageOptions.RequireReceiver);
+			Engine.Deliver(this, methodName, null, false);
 		}
 
 		public void SendMessage(string methodName, object value)
 		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			Received(Engine.Deliver(this, methodName, value, true), methodName, options);
+			Engine.Deliver(this, methodName, value, true);
 		}
 
 		public void BroadcastMessage(string methodName)
 		{
-			Received(Engine.Broadcast(this, methodName), methodName, SendMessageOptions.RequireReceiver);
-		}
-
-		static void Received(bool received, string methodName, SendMessageOptions options)
-		{
-			if (!received && options == SendMessageOptions.RequireReceiver) { Debug.LogError("SendMessage " + methodName + " has no receiver!"); }
+			Engine.Broadcast(this, methodName);
 		}
 
 		public static GameObject Find(string name)
 		{
 			return Engine.objects.Find(go => go.name == name && go.activeInHierarchy);
 		}
-	}
-
-	public enum SendMessageOptions
-	{
-		RequireReceiver,
-		DontRequireReceiver,
 	}
 
 	public class Transform : Component
