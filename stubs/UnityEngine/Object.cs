@@ -284,14 +284,8 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
-		public int width { get; }
-		public int height { get; }
 		// Pixels are never shown here: nothing to store.
+		public Texture2D(int width, int height) { }
 		public void SetPixel(int x, int y, Color color) { }
 		public void Apply() { }
 	}

@@ -14,8 +14,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
-		Escape = 27,
+		Escape,
 	}
 
 	// What the host pressed is down during the one next frame.
@@ -61,7 +60,7 @@ namespace UnityEngine
 			string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
 			string[] files = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*") : new string[0];
 			if (files.Length == 0) { return null; }
-			return new TextAsset(File.ReadAllText(files[0])) { name = Path.GetFileName(path) } as T;
+			return new TextAsset(File.ReadAllText(files[0])) as T;
 		}
 	}
 
@@ -103,8 +102,6 @@ namespace UnityEngine
 	// The log goes to standard error, so the screen on standard output stays clean.
 	public class Debug
 	{
-		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
 	}
 
