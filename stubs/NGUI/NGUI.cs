@@ -69,7 +69,7 @@ public class UITexture : UIWidget
 public class UIButton : MonoBehaviour
 {
 	public GameObject tweenTarget;
-	public Color defaultColor { get; set; } = Color.white;
+	public Color defaultColor { get; set; }
 	public Color hover;
 	public Color pressed;
 	public Color disabledColor;
@@ -78,17 +78,11 @@ public class UIButton : MonoBehaviour
 	// A disabled button's collider is off, so no tap reaches it; its target shows disabledColor.
 	public bool isEnabled
 	{
-		get
-		{
-			Collider c = GetComponent<Collider>();
-			return c != null && c.enabled;
-		}
+		get { return GetComponent<Collider>().enabled; }
 		set
 		{
-			Collider c = GetComponent<Collider>();
-			if (c != null) { c.enabled = value; }
-			UIWidget widget = tweenTarget != null ? tweenTarget.GetComponent<UIWidget>() : null;
-			if (widget != null) { widget.color = value ? defaultColor : disabledColor; }
+			GetComponent<Collider>().enabled = value;
+			tweenTarget.GetComponent<UIWidget>().color = value ? defaultColor : disabledColor;
 		}
 	}
 }
@@ -101,7 +95,7 @@ public class UIButtonMessage : MonoBehaviour
 	// A tap sends functionName to the target with this button's GameObject.
 	void OnClick()
 	{
-		if (enabled && target != null) { target.SendMessage(functionName, gameObject); }
+		target.SendMessage(functionName, gameObject);
 	}
 }
 
@@ -138,7 +132,7 @@ public class UIInput : MonoBehaviour
 		set
 		{
 			mText = value;
-			if (label != null) { label.text = value; }
+			label.text = value;
 		}
 	}
 
@@ -153,7 +147,7 @@ public class UIInput : MonoBehaviour
 			if (accepted != '\0') { result += accepted; }
 		}
 		text = result;
-		if (onSubmit != null) { onSubmit(result); }
+		onSubmit(result);
 	}
 }
 
