@@ -131,7 +131,7 @@ public class PlayerHost
 		{
 			foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
 			{
-				if (label.enabled && label.text.Trim() != string.Empty && !Under(label.transform, tappables))
+				if (label.text.Trim() != string.Empty && !Under(label.transform, tappables))
 				{
 					items.Add(new Item(label.transform, Text(label, string.Empty)));
 				}
