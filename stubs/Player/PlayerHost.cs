@@ -74,26 +74,19 @@ public class PlayerHost
 				return "No item " + n + ".";
 			}
 			GameObject item = numbered[n - 1];
-			try
+			if (parts.Length > 1)
 			{
-				if (parts.Length > 1)
+				UIInput input = item.GetComponent<UIInput>();
+				if (input == null)
 				{
-					UIInput input = item.GetComponent<UIInput>();
-					if (input == null)
-					{
-						return "Item " + n + " is not an input.";
-					}
-					input.Submit(parts[1]);
+					return "Item " + n + " is not an input.";
 				}
-				else
-				{
-					Engine.PressMouse();
-					UICamera.Click(item);
-				}
+				input.Submit(parts[1]);
 			}
-			catch (Exception e)
+			else
 			{
-				UnityEngine.Debug.LogException(e);
+				Engine.PressMouse();
+				UICamera.Click(item);
 			}
 		}
 		else if (line != string.Empty)
