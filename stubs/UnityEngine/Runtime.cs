@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: time, input, resources, the application, the log, the attributes
 // and the immediate-mode GUI that only dead code names (declarations that do nothing).
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -17,38 +16,34 @@ namespace UnityEngine
 		Escape,
 	}
 
-	// What the host pressed is down during the one next frame.
+	// What the host pressed is down during the one next frame. Escape is the only key.
 	public static class Input
 	{
-		static HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
-		static bool pendingMouse, mouse;
+		static bool pendingMouse, mouse, pendingEscape, escape;
 
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouse; }
-		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return escape; }
 
 		internal static void Press(KeyCode? key)
 		{
-			if (key == null) { pendingMouse = true; } else { pending.Add(key.Value); }
+			if (key == null) { pendingMouse = true; } else { pendingEscape = true; }
 		}
 
 		internal static void BeginFrame()
 		{
 			mouse = pendingMouse;
-			pendingMouse = false;
-			(down, pending) = (pending, down);
+			escape = pendingEscape;
+			pendingMouse = pendingEscape = false;
 		}
 
 		internal static void EndFrame()
 		{
-			mouse = false;
-			down.Clear();
+			mouse = escape = false;
 		}
 
 		internal static void Reset()
 		{
-			EndFrame();
-			pendingMouse = false;
-			pending.Clear();
+			mouse = escape = pendingMouse = pendingEscape = false;
 		}
 	}
 
