@@ -13,7 +13,7 @@ namespace UnityEngine
 	{
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
-		internal static List<Object> destroyQueue = new List<Object>();
+		internal static List<GameObject> destroyQueue = new List<GameObject>();
 		static Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static Stopwatch clock = Stopwatch.StartNew();
 		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -53,9 +53,9 @@ namespace UnityEngine
 				if (mb.started && Runs(mb)) { Call(mb, "Update"); }
 			}
 			foreach (Coroutine co in running) { co.Step(); }
-			Object[] queue = destroyQueue.ToArray();
+			GameObject[] queue = destroyQueue.ToArray();
 			destroyQueue.Clear();
-			foreach (Object obj in queue) { DestroyNow(obj); }
+			foreach (GameObject go in queue) { DestroyNow(go); }
 			Input.EndFrame();
 			coroutines.RemoveAll(co => co.done || co.owner.destroyed);
 			return coroutines.Count > 0;
@@ -96,19 +96,14 @@ namespace UnityEngine
 			}
 		}
 
-		static void DestroyNow(Object obj)
+		static void DestroyNow(GameObject go)
 		{
-			if (obj.destroyed) { return; }
-			if (obj is GameObject go)
-			{
-				foreach (Transform child in go.transform.children.ToArray()) { DestroyNow(child.gameObject); }
-				go.transform.parent = null;
-				go.components.ForEach(c => c.destroyed = true);
-				objects.Remove(go);
-			}
-			else if (obj is Transform) { return; }
-			else if (obj is Component c) { c.gameObject.components.Remove(c); }
-			obj.destroyed = true;
+			if (go.destroyed) { return; }
+			foreach (Transform child in go.transform.children.ToArray()) { DestroyNow(child.gameObject); }
+			go.transform.parent = null;
+			go.components.ForEach(c => c.destroyed = true);
+			objects.Remove(go);
+			go.destroyed = true;
 		}
 
 		// The methods of that name (at most one parameter) declared lowest in the class chain,

@@ -11,10 +11,10 @@ namespace UnityEngine
 
 		public string name { get; set; }
 
-		// Takes effect at the end of the frame.
+		// Takes effect at the end of the frame. The game destroys only GameObjects.
 		public static void Destroy(Object obj)
 		{
-			if (obj) { Engine.destroyQueue.Add(obj); }
+			Engine.destroyQueue.Add((GameObject)obj);
 		}
 
 		public static Object Instantiate(Object original)
