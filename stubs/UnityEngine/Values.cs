@@ -78,8 +78,8 @@ namespace UnityEngine
 			this.center = center;
 			this.size = size;
 		}
-		public Vector3 center { get; set; }
-		public Vector3 size { get; set; }
+		public Vector3 center { get; }
+		public Vector3 size { get; }
 		public Vector3 extents { get { return size * 0.5f; } }
 	}
 
