@@ -1,4 +1,4 @@
-// The rules under every page: PageLayout's parsing, layout and callbacks, the number dial, the
+// The rules under every page: PageLayout's parsing, layout and callbacks, the
 // network failure path and the server's refusals the jobs rely on.
 using System;
 using System.Collections;
@@ -126,35 +126,6 @@ Layout,EndHorizontal", out Receiver receiver);
 		{
 			Engine.Clear();
 		}
-	}
-
-	[Fact]
-	public void DialShiftsSelectedDigitWithinBounds()
-	{
-		var dial = new DebugPageUtil.UintDialEditor { minValue = 1, maxValue = 999, value = 5 };
-		dial.ShiftRank(-1);
-		dial.ShiftValue(1);
-		Assert.Equal(15, dial.value);
-		Assert.Equal("[ff0000]1[-]5", dial.ToNGUIString());
-		dial.ShiftRank(-1);
-		dial.ShiftRank(-1);
-		Assert.Equal(2, dial.rank);
-		Assert.Equal("[ff0000]0[-]15", dial.ToNGUIString());
-		dial.ShiftValue(-1);
-		Assert.Equal(1, dial.value);
-		dial.ShiftValue(9);
-		dial.ShiftValue(9);
-		Assert.Equal(999, dial.value);
-		dial.ShiftRank(1);
-		dial.ShiftRank(1);
-		dial.ShiftRank(1);
-		Assert.Equal(0, dial.rank);
-		dial.SetValue(5000);
-		Assert.Equal(999, dial.GetSafeValue());
-		Assert.Equal("99[ff0000]9[-]", dial.ToNGUIString());
-		dial.SetValue(0);
-		dial.Validate();
-		Assert.Equal(1, dial.value);
 	}
 
 	// Runs frames until the request leaves Wait; fails rather than waiting for ever.

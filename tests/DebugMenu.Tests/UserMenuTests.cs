@@ -34,7 +34,7 @@ public class UserMenuTests
 	}
 
 	[Fact]
-	public void DialCapsRankRefusalAndGemDifference()
+	public void DialStopsAtBoundsShowsRefusalAndSendsGemDifference()
 	{
 		using (var s = new Session())
 		{
@@ -49,14 +49,17 @@ public class UserMenuTests
 			Assert.Equal(s.playerInfo.GetNeedExp().ToString(), Shown(s, "経験値"));
 			Dial(s, "ｽﾀﾐﾅ", "＋", "＋");
 			Assert.Equal(s.playerInfo.GetStamina().ToString(), Shown(s, "ｽﾀﾐﾅ"));
+			// The selected digit shows beyond the value's digits; ▶ stops at the ones.
+			Dial(s, "ﾉｰﾏﾙ", "◀");
+			Assert.Equal("00", Shown(s, "ﾉｰﾏﾙ"));
 			// Gems are sent as the difference from what is owned.
-			Dial(s, "ﾉｰﾏﾙ", "＋", "＋", "適用", "－", "適用");
+			Dial(s, "ﾉｰﾏﾙ", "▶", "▶", "＋", "＋", "適用", "－", "適用");
 			Assert.Equal(1, s.user.normal);
 		}
 	}
 
 	[Fact]
-	public void ArenaPointSetWhileEventRuns()
+	public void ArenaPointSetOnlyWhileEventRuns()
 	{
 		using (var s = new Session())
 		{
@@ -67,23 +70,13 @@ public class UserMenuTests
 			s.Tap("同期");
 			Assert.Contains("イベント状態:開催中", s.screen);
 			Assert.Equal("2", Shown(s, "闘技P"));
-		}
-	}
-
-	[Fact]
-	public void ArenaPointOutsideEventIsNotSet()
-	{
-		using (var s = new Session())
-		{
-			s.Tap("ユーザー");
-			s.Tap("同期");
+			// The event ends while the page still holds it: the server refuses and the state is read again.
 			s.server.data.arena.close = 0;
-			// The page still holds the ended event: the server refuses and the state is read again.
 			Dial(s, "闘技P", "＋", "適用");
 			Assert.Contains("イベント状態:*なし*", s.screen);
 			Dial(s, "闘技P", "適用");
 			Assert.Equal("イベント / 開催時間外", Shown(s, "闘技P"));
-			Assert.Empty(s.user.arenaPoints);
+			Assert.Equal(2, s.user.arenaPoints[s.server.data.arena.aid]);
 		}
 	}
 
