@@ -22,9 +22,22 @@ public class MainMenuTests
 			s.Tap("認証");
 			Assert.Contains("完了", s.screen);
 			Assert.Equal(s.user.akey, GlobalObject.instance.net.akey);
+			Assert.Equal(s.user.umax, s.playerInfo.memberSlotCount);
 			s.Tap("もどる");
 			Assert.True(s.Usable("ユニット作成"));
 			Assert.True(s.Usable("リセット"));
+		}
+	}
+
+	[Fact]
+	public void GameCallWithoutAkeyIsRefusedAndEndsFailed()
+	{
+		using (var s = new Session(auth: false))
+		{
+			AppNet net = GlobalObject.instance.net;
+			net.StartGetPlayerData();
+			s.player.RunUntilIdle();
+			Assert.Equal(Net.State.Failed, net.state);
 		}
 	}
 }

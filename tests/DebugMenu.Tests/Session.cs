@@ -16,13 +16,13 @@ public sealed class Session : IDisposable
 	public readonly PlayerHost player;
 	public string screen;
 
-	public Session(bool auth = true, bool serverUp = true)
+	public Session(bool auth = true)
 	{
 		string data = Path.Combine(Path.GetTempPath(), "debugmenu-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(data);
 		Environment.SetEnvironmentVariable("DEBUGMENU_DATA", data);
 		string url = GameServer.Server.FreeUrl();
-		if (serverUp) { server.Start(url); }
+		server.Start(url);
 		player = new PlayerHost();
 		GlobalObject.instance.net.serverUrl = url;
 		player.RunUntilIdle();
