@@ -170,25 +170,4 @@ public class DungeonTests
 			Assert.Empty(s.user.specialClears);
 		}
 	}
-
-	[Fact]
-	public void TutorialProgressSetAndReadBack()
-	{
-		using (var s = new Session())
-		{
-			s.Tap("チュートリアル");
-			Assert.Contains("進行度：Start / 次進行：Complete", s.screen);
-			s.Tap("Complete に設定");
-			Assert.Equal(1, s.user.tutorial);
-			Assert.Contains("進行度：Complete / 次進行：？？？", s.screen);
-			Assert.Equal(TutorialController.Type.None, TutorialController.instance.type);
-			s.Tap("Start に設定");
-			Assert.Equal(0, s.user.tutorial);
-			Assert.Equal(TutorialController.Type.Main, TutorialController.instance.type);
-
-			s.user.tutorial = 1;
-			s.Tap("進行度取得");
-			Assert.Contains("進行度：Complete", s.screen);
-		}
-	}
 }

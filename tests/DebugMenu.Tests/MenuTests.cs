@@ -3,7 +3,8 @@ using System.Linq;
 using HxH.Home;
 using Xunit;
 
-public class FriendStoryTests
+// The friend, story, disable, reset, log tool, download and tutorial menus, and HelpData.
+public class MenuTests
 {
 	static GameServer.User Friend(Session s)
 	{
@@ -172,23 +173,6 @@ public class FriendStoryTests
 		}
 	}
 
-	[Fact]
-	public void ResetShowsStageClearInfoAndClearsIt()
-	{
-		using (var s = new Session())
-		{
-			s.playerInfo.stageClearInfos.Add(new StageClearInfo { type = 0, dungeonId = 0, stageId = 1001 });
-			s.Tap("リセット");
-			Assert.Contains("\"stageId\":1001", s.screen);
-			s.Tap("ステージクリア情報");
-			Assert.Empty(s.playerInfo.stageClearInfos);
-			Assert.Empty(PlayerInfo.Load().stageClearInfos);
-			s.Tap("もどる");
-			s.Tap("リセット");
-			Assert.Contains("［］", s.screen);
-		}
-	}
-
 	// What is kept on the device, as one mark each: favourite units, favourite friends, new units,
 	// known units, download version, battle milestone, stage clears, account.
 	static string Kept()
@@ -200,11 +184,13 @@ public class FriendStoryTests
 	}
 
 	[Fact]
-	public void EachResetButtonClearsOnlyWhatItNames()
+	public void ResetShowsStageClearsAndEachButtonClearsOnlyWhatItNames()
 	{
 		using (var s = new Session())
 		{
+			s.playerInfo.stageClearInfos.Add(new StageClearInfo { stageId = 1001 });
 			s.Tap("リセット");
+			Assert.Contains("\"stageId\":1001", s.screen);
 			var buttons = new[]
 			{
 				"お気に入りユニット:01111111", "お気に入りフレンド:10111111", "新規ユニット:11011111", "図鑑登録:11101111",
@@ -267,6 +253,27 @@ public class FriendStoryTests
 			s.Tap("もどる");
 			s.Tap("ダウンロード");
 			Assert.Contains("元  1970/2/3 8:0:0", s.screen);
+		}
+	}
+
+	[Fact]
+	public void TutorialProgressSetAndReadBack()
+	{
+		using (var s = new Session())
+		{
+			s.Tap("チュートリアル");
+			Assert.Contains("進行度：Start / 次進行：Complete", s.screen);
+			s.Tap("Complete に設定");
+			Assert.Equal(1, s.user.tutorial);
+			Assert.Contains("進行度：Complete / 次進行：？？？", s.screen);
+			Assert.Equal(TutorialController.Type.None, TutorialController.instance.type);
+			s.Tap("Start に設定");
+			Assert.Equal(0, s.user.tutorial);
+			Assert.Equal(TutorialController.Type.Main, TutorialController.instance.type);
+
+			s.user.tutorial = 1;
+			s.Tap("進行度取得");
+			Assert.Contains("進行度：Complete", s.screen);
 		}
 	}
 
