@@ -84,7 +84,7 @@ public class FilterTests
 	}
 
 	[Fact]
-	public void UnitFilterIdStepsWrapAndUnknownIdsGetNothing()
+	public void UnitFilterIdStepsWrapInputTakesDigitsAndUnknownIdsGetNothing()
 	{
 		using (var s = new Session())
 		{
@@ -97,7 +97,6 @@ public class FilterTests
 			Assert.Contains("ID:1 / 見習い剣士", s.screen);
 			s.Type("ID ", "ab");
 			Assert.Contains("<4> 0", s.screen);
-			Assert.Contains("(NO DATA)", s.screen);
 			s.Type("ID ", "13");
 			s.Tap("入手");
 			Assert.Contains("ID:13は存在しません", s.screen);

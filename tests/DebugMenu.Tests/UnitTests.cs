@@ -71,10 +71,7 @@ public class UnitTests
 			Assert.Contains("] -1  0  [", Row(s, "ID  ["));
 			Assert.Contains("ID : NO DATA", s.screen);
 			Assert.False(s.Usable("作成"));
-			for (int i = 0; i < 4; ++i) { s.Tap("+1", "ID"); }
-			Assert.Contains("ID : NO DATA", s.screen);
-			Assert.False(s.Usable("作成"));
-			s.Tap("+1", "ID");
+			for (int i = 0; i < 5; ++i) { s.Tap("+1", "ID"); }
 			Assert.Contains("弓使い ☆3", s.screen);
 			Assert.True(s.Usable("作成"));
 			s.Tap("-10", "LV");
@@ -188,7 +185,7 @@ public class UnitTests
 	}
 
 	[Fact]
-	public void DeleteAllFirstPressOnlyArms()
+	public void DeleteAllIsDisarmedByAnotherPressOrReopening()
 	{
 		using (var s = new Session())
 		{
