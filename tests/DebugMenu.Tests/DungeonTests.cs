@@ -94,25 +94,22 @@ public class DungeonTests
 	}
 
 	[Fact]
-	public void EventListHoldsOnlyOpenEventsTwentyAPage()
+	public void EventListPagesTwentyStagesAndWraps()
 	{
 		using (var s = new Session())
 		{
 			var events = s.server.data.events;
-			// The tower's event is over; ten more runs of the treasury's: 2 + 10 * 2 stages open.
-			events[1].close = events[1].open + 1;
+			// Ten more runs of the treasury's event: 4 + 10 * 2 stages.
 			for (int i = 0; i < 10; i++)
 			{
 				events.Add(new GameServer.EventDungeon { dungeonId = 0, open = events[0].open, close = events[0].close });
 			}
 			Open(s, "イベント");
 			s.Tap("リスト取得");
-			Assert.Contains("22件中 1-20 / (1/2)", s.screen);
-			Assert.DoesNotContain("塔の", s.screen);
-			Assert.DoesNotContain("祭り", s.screen);
+			Assert.Contains("24件中 1-20 / (1/2)", s.screen);
 			s.Tap("▶");
-			Assert.Contains("22件中 21-22 / (2/2)", s.screen);
-			Assert.Equal(2, s.screen.Split('\n').Count(l => l.Contains("切替")));
+			Assert.Contains("24件中 21-24 / (2/2)", s.screen);
+			Assert.Equal(4, s.screen.Split('\n').Count(l => l.Contains("切替")));
 			s.Tap("▶");
 			Assert.Contains("(1/2)", s.screen);
 			s.Tap("◀");

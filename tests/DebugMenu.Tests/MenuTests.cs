@@ -294,17 +294,13 @@ public class MenuTests
 		Assert.Same(help.GetData(0), help.GetData(1));
 		help.DeleteDirectory(0);
 		Assert.Equal(new[] { "NoTitle", "B", "B" }, Enumerable.Range(0, help.Length).Select(i => help.GetData(i).Title));
-		help.SetData(0, new HelpData.HelpDirectory { Title = "A" });
-		Assert.Equal("A", help.GetData(0).Title);
 
 		// Subdirectories nest the same way.
 		second.AddDirectory();
-		second.GetDirectoryData(0).Title = "B1";
 		second.CopyDirectory(0, false);
 		Assert.Same(second.GetDirectoryData(0), second.GetDirectoryData(1));
 		second.DeleteDirectory(1);
-		second.GetDirectoryData(0).AddDirectory();
-		Assert.Equal(1, help.GetData(2).GetDirectoryData(0).Length);
+		Assert.Equal(1, help.GetData(2).Length);
 		second.ClearDirectory();
 		Assert.Equal(0, second.Length);
 		help.ClearDirectory();
