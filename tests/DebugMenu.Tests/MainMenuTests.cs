@@ -1,5 +1,7 @@
+using UnityEngine;
 using Xunit;
 
+// The start, authentication, the return home and the device back key.
 public class MainMenuTests
 {
 	[Fact]
@@ -38,6 +40,36 @@ public class MainMenuTests
 			net.StartGetPlayerData();
 			s.player.RunUntilIdle();
 			Assert.Equal(Net.State.Failed, net.state);
+		}
+	}
+
+	[Fact]
+	public void BackKeyReturnsOnlyFromOpenEnabledPage()
+	{
+		using (var s = new Session(auth: false))
+		{
+			s.Tap("ユーザー");
+			// Before authentication the user menu is disabled but for 認証.
+			Assert.False(s.Usable("もどる"));
+			s.Do("back");
+			Assert.True(s.Usable("認証"));
+			s.Tap("認証");
+			s.Do("back");
+			Assert.Contains("デバッグメニュー", s.screen);
+			s.Do("back");
+			Assert.Equal("Home", Application.loadedLevelName);
+		}
+	}
+
+	[Fact]
+	public void MainMenuReturnRequestsHome()
+	{
+		using (var s = new Session())
+		{
+			GlobalObject.instance.transitMode = TransitMode.None;
+			s.Tap("もどる");
+			Assert.Equal(TransitMode.Home, GlobalObject.instance.transitMode);
+			Assert.Equal("Home", Application.loadedLevelName);
 		}
 	}
 }

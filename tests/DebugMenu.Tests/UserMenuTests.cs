@@ -178,36 +178,6 @@ public class UserMenuTests
 		}
 	}
 
-	[Fact]
-	public void BackKeyReturnsOnlyFromOpenEnabledPage()
-	{
-		using (var s = new Session(auth: false))
-		{
-			s.Tap("ユーザー");
-			// Before authentication the user menu is disabled but for 認証.
-			Assert.False(s.Usable("もどる"));
-			s.Do("back");
-			Assert.True(s.Usable("認証"));
-			s.Tap("認証");
-			s.Do("back");
-			Assert.Contains("デバッグメニュー", s.screen);
-			s.Do("back");
-			Assert.Equal("Home", Application.loadedLevelName);
-		}
-	}
-
-	[Fact]
-	public void MainMenuReturnRequestsHome()
-	{
-		using (var s = new Session())
-		{
-			GlobalObject.instance.transitMode = TransitMode.None;
-			s.Tap("もどる");
-			Assert.Equal(TransitMode.Home, GlobalObject.instance.transitMode);
-			Assert.Equal("Home", Application.loadedLevelName);
-		}
-	}
-
 	// Taps the buttons, in turn, on the screen line that shows the item name.
 	static void Dial(Session s, string name, params string[] buttons)
 	{
