@@ -151,15 +151,18 @@ public class UnitTests
 	}
 
 	[Fact]
-	public void UnitListSortsFiltersOpensEditAndDeletesAll()
+	public void UnitListPagesSortsFiltersOpensEditAndDeletesAll()
 	{
 		using (var s = new Session())
 		{
 			Template(s);
-			Make(s, 3, 1);
+			Make(s, 3, 16);
 			s.Tap("もどる");
 			s.Tap("所持ユニット");
-			Assert.Equal(new[] { "1", "2", "3", "4", "5", "6" }, Values(s));
+			Assert.Equal(Enumerable.Range(1, 20).Select(i => i.ToString()), Values(s));
+			s.Tap("▶", Row(s, "1/2"));
+			Assert.Equal(new[] { "21" }, Values(s));
+			s.Tap("◀", Row(s, "2/2"));
 			s.Tap("▶", Row(s, "並び替え"));
 			Assert.Contains("並び替え:ＨＰ", s.screen);
 			List<int> hp = Values(s).Select(int.Parse).ToList();
@@ -171,13 +174,13 @@ public class UnitTests
 			s.Tap("◀", Row(s, "ﾃﾞｯｷ絞込"));
 			s.Tap("◀", Row(s, "ﾃﾞｯｷ絞込"));
 			Assert.Contains("ﾃﾞｯｷ絞込:デッキ未使用", s.screen);
-			Assert.Equal(new[] { "3 見習い剣士" }, Faces(s));
+			Assert.Equal(Enumerable.Repeat("3 見習い剣士", 16), Faces(s));
 			s.Tap("3 見習い剣士");
 			Assert.Contains("ユニット編集", s.screen);
 			Assert.Contains("ｽｷﾙ:二段斬り", s.screen);
 			s.Tap("もどる");
 			s.Tap("全削除");
-			Assert.Equal(6, s.user.units.Count);
+			Assert.Equal(21, s.user.units.Count);
 			s.Tap("*本当に全削除しますか？*");
 			Assert.Empty(s.user.units);
 			Assert.Empty(Faces(s));
