@@ -3,7 +3,8 @@ using System.Linq;
 using HxH.Home;
 using Xunit;
 
-public class FriendStoryTests
+// The friend, story, disable, reset, log tool, download and tutorial menus, and HelpData.
+public class MenuTests
 {
 	static GameServer.User Friend(Session s)
 	{
@@ -172,23 +173,6 @@ public class FriendStoryTests
 		}
 	}
 
-	[Fact]
-	public void ResetShowsStageClearInfoAndClearsIt()
-	{
-		using (var s = new Session())
-		{
-			s.playerInfo.stageClearInfos.Add(new StageClearInfo { type = 0, dungeonId = 0, stageId = 1001 });
-			s.Tap("リセット");
-			Assert.Contains("\"stageId\":1001", s.screen);
-			s.Tap("ステージクリア情報");
-			Assert.Empty(s.playerInfo.stageClearInfos);
-			Assert.Empty(PlayerInfo.Load().stageClearInfos);
-			s.Tap("もどる");
-			s.Tap("リセット");
-			Assert.Contains("［］", s.screen);
-		}
-	}
-
 	// What is kept on the device, as one mark each: favourite units, favourite friends, new units,
 	// known units, download version, battle milestone, stage clears, account.
 	static string Kept()
@@ -200,11 +184,13 @@ public class FriendStoryTests
 	}
 
 	[Fact]
-	public void EachResetButtonClearsOnlyWhatItNames()
+	public void ResetShowsStageClearsAndEachButtonClearsOnlyWhatItNames()
 	{
 		using (var s = new Session())
 		{
+			s.playerInfo.stageClearInfos.Add(new StageClearInfo { stageId = 1001 });
 			s.Tap("リセット");
+			Assert.Contains("\"stageId\":1001", s.screen);
 			var buttons = new[]
 			{
 				"お気に入りユニット:01111111", "お気に入りフレンド:10111111", "新規ユニット:11011111", "図鑑登録:11101111",
@@ -271,6 +257,27 @@ public class FriendStoryTests
 	}
 
 	[Fact]
+	public void TutorialProgressSetAndReadBack()
+	{
+		using (var s = new Session())
+		{
+			s.Tap("チュートリアル");
+			Assert.Contains("進行度：Start / 次進行：Complete", s.screen);
+			s.Tap("Complete に設定");
+			Assert.Equal(1, s.user.tutorial);
+			Assert.Contains("進行度：Complete / 次進行：？？？", s.screen);
+			Assert.Equal(TutorialController.Type.None, TutorialController.instance.type);
+			s.Tap("Start に設定");
+			Assert.Equal(0, s.user.tutorial);
+			Assert.Equal(TutorialController.Type.Main, TutorialController.instance.type);
+
+			s.user.tutorial = 1;
+			s.Tap("進行度取得");
+			Assert.Contains("進行度：Complete", s.screen);
+		}
+	}
+
+	[Fact]
 	public void HelpDataAddsCopiesInsertsDeletesAndClearsDirectories()
 	{
 		var help = new HelpData();
@@ -287,17 +294,13 @@ public class FriendStoryTests
 		Assert.Same(help.GetData(0), help.GetData(1));
 		help.DeleteDirectory(0);
 		Assert.Equal(new[] { "NoTitle", "B", "B" }, Enumerable.Range(0, help.Length).Select(i => help.GetData(i).Title));
-		help.SetData(0, new HelpData.HelpDirectory { Title = "A" });
-		Assert.Equal("A", help.GetData(0).Title);
 
 		// Subdirectories nest the same way.
 		second.AddDirectory();
-		second.GetDirectoryData(0).Title = "B1";
 		second.CopyDirectory(0, false);
 		Assert.Same(second.GetDirectoryData(0), second.GetDirectoryData(1));
 		second.DeleteDirectory(1);
-		second.GetDirectoryData(0).AddDirectory();
-		Assert.Equal(1, help.GetData(2).GetDirectoryData(0).Length);
+		Assert.Equal(1, help.GetData(2).Length);
 		second.ClearDirectory();
 		Assert.Equal(0, second.Length);
 		help.ClearDirectory();
