@@ -143,28 +143,19 @@ public class SceneDebugMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Sets serialized fields as the engine's scene loader does: a serialized field of a
-	/// [Serializable] class that is still null gets a new instance (its own fields likewise), then
-	/// each named field, private ones too, takes its value; "a.b" names a field inside a field.
+	/// Sets serialized fields as the engine's scene loader does: a serialized field that the page
+	/// declares, of a [Serializable] game class and still null, gets a new instance; then each named
+	/// field, private ones too, takes its value; "a.b" names a field inside a field.
 	/// </summary>
 	private static void Deserialize(object target, params object[] fieldValues)
 	{
-		Assembly game = typeof(SceneDebugMenu).Assembly;
-		for (Type type = target.GetType(); type.Assembly == game; type = type.BaseType)
+		foreach (FieldInfo field in target.GetType().GetFields(declaredFields))
 		{
-			foreach (FieldInfo field in type.GetFields(declaredFields))
+			Type fieldType = field.FieldType;
+			if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && fieldType.Assembly == typeof(SceneDebugMenu).Assembly
+				&& fieldType.IsDefined(typeof(SerializableAttribute), false) && field.GetValue(target) == null)
 			{
-				Type fieldType = field.FieldType;
-				if ((field.IsPublic || field.IsDefined(typeof(SerializeField), false)) && !field.IsDefined(typeof(NonSerializedAttribute), false) && !field.IsInitOnly
-					&& fieldType.Assembly == game && fieldType.IsClass && !fieldType.IsAbstract
-					&& fieldType.IsDefined(typeof(SerializableAttribute), false) && !typeof(UnityEngine.Object).IsAssignableFrom(fieldType))
-				{
-					if (field.GetValue(target) == null)
-					{
-						field.SetValue(target, Activator.CreateInstance(fieldType));
-					}
-					Deserialize(field.GetValue(target));
-				}
+				field.SetValue(target, Activator.CreateInstance(fieldType));
 			}
 		}
 		for (int i = 0; i < fieldValues.Length; i += 2)
