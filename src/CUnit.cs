@@ -3,15 +3,11 @@ using UnityEngine;
 // A unit's face. No art here: a blank placeholder whose label names the unit.
 public class CUnit : MonoBehaviour
 {
-	int unitId;
-
 	// Unit id; 0 or an unknown id shows nothing.
 	public int charaType
 	{
-		get { return unitId; }
 		set
 		{
-			unitId = value;
 			SetLabel(this, GlobalObject.instance.GetUnit(value) == null ? string.Empty : value + " " + GlobalObject.instance.GetUnit(value).GetName());
 		}
 	}
@@ -34,14 +30,10 @@ public class CUnit : MonoBehaviour
 // An aura book's icon, shown like CUnit: a label with the book's id and name.
 public class AuraBookIcon : MonoBehaviour
 {
-	int bookId;
-
 	public int AuraBookId
 	{
-		get { return bookId; }
 		set
 		{
-			bookId = value;
 			CUnit.SetLabel(this, value + " " + GlobalObject.instance.GetAuraBook(value).GetName());
 		}
 	}

@@ -220,7 +220,7 @@ public static class DebugPageUtil
 	public class ButtonUI<T>
 	{
 		public T state;
-		public string handle = string.Empty;
+		public string handle;
 		private DebugPageBase page;
 		private Func<T, T> next;
 		private Func<T, string> toLabel;
@@ -241,11 +241,7 @@ public static class DebugPageUtil
 
 		private void UpdateLabel()
 		{
-			PageLayoutWidget widget = page.pageLayout.GetWidget(handle);
-			if (widget != null)
-			{
-				widget.GetComponentInChildren<UILabel>().text = toLabel(state);
-			}
+			page.pageLayout.GetWidget(handle).GetComponentInChildren<UILabel>().text = toLabel(state);
 		}
 	}
 
@@ -279,11 +275,7 @@ public static class DebugPageUtil
 				unit.transform.localPosition = widget.transform.localPosition + new Vector3(50, -50, 0);
 			}
 			unit.charaType = unitInfo.mi.unitId;
-			UILabel label = widget.GetComponentInChildren<UILabel>();
-			if (label != null)
-			{
-				label.text = (unitInfo.isUseNowDeck ? "ﾃﾞｯｷ " : "") + SortUnit.SortArg.GetString(unitInfo, sortType, HomeManager.PageViewUnit.Type.Select);
-			}
+			widget.GetComponentInChildren<UILabel>().text = (unitInfo.isUseNowDeck ? "ﾃﾞｯｷ " : "") + SortUnit.SortArg.GetString(unitInfo, sortType, HomeManager.PageViewUnit.Type.Select);
 		}
 
 		/// <summary>A tap on the face sends functionName with param to target.</summary>

@@ -56,7 +56,7 @@ public static class ListExtention
 
 	public static bool IsValidIndex<T>(this IList<T> list, int index)
 	{
-		return list != null && 0 <= index && index < list.Count;
+		return 0 <= index && index < list.Count;
 	}
 }
 

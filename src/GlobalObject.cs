@@ -28,9 +28,6 @@ public class GlobalObject : MonoBehaviour
 	/// <summary>The running arena event (-1 none) and the player's points in it.</summary>
 	public int arenaId { get; private set; }
 	public int arenaPoint { get; private set; }
-	/// <summary>Time of the last arena info, and the arena opponents shown; the reset methods clear them.</summary>
-	public float arenaInfoUpdateTime { get; private set; }
-	public List<object> currentArenaList { get; private set; }
 
 	public HunterMissionManageInfo hxmManagerInfo { get; set; }
 	public HunterMissionDungeonInfo hxmDungeonInfo { get; private set; }
@@ -50,7 +47,6 @@ public class GlobalObject : MonoBehaviour
 		auraBooks = new Dictionary<int, AuraBook.AuraBookData>();
 		dungeonInfo = new DungeonInfo();
 		arenaId = -1;
-		currentArenaList = new List<object>();
 		hxmManagerInfo = new HunterMissionManageInfo();
 		hxmDungeonInfo = new HunterMissionDungeonInfo();
 		missionInfo = new MissionInfo();
@@ -137,17 +133,15 @@ public class GlobalObject : MonoBehaviour
 	{
 		arenaId = aid;
 		arenaPoint = bp;
-		arenaInfoUpdateTime = Time.time;
 	}
 
+	// Nothing here keeps an arena timer or opponent list: there is nothing to reset.
 	public void ResetArenaInfoUpdateTimer()
 	{
-		arenaInfoUpdateTime = 0;
 	}
 
 	public void ResetCurrentArenaList()
 	{
-		currentArenaList.Clear();
 	}
 
 	/// <summary>Fills hxmDungeonInfo and hxmManagerInfo from a huntermission/info reply.</summary>
