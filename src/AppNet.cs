@@ -44,7 +44,7 @@ public enum Phase
 public class AppNet : Net
 {
 	/// <summary>The reply handed over when no reply came.</summary>
-	const string FailedJson = "{\"res\":-1}";
+	internal const string FailedJson = "{\"res\":-1}";
 	static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
 	public string serverUrl;
@@ -279,7 +279,7 @@ public class DebugRequest
 	{
 		net.Send(path, fields, false, json =>
 		{
-			json = json ?? "{\"res\":-1}";
+			json = json ?? AppNet.FailedJson;
 			callback(new ResDebugJSON { res = (int)JsonMapper.ToObject(json)["res"], json = json });
 		});
 	}
@@ -292,7 +292,7 @@ public class DebugRequest
 
 	public void RunByJson(Action<JsonData> callback)
 	{
-		net.Send(path, fields, false, json => callback(JsonMapper.ToObject(json ?? "{\"res\":-1}")));
+		net.Send(path, fields, false, json => callback(JsonMapper.ToObject(json ?? AppNet.FailedJson)));
 	}
 }
 
