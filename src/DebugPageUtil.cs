@@ -46,13 +46,10 @@ public static class DebugPageUtil
 		return block;
 	}
 
-	/// <summary>Result rows the search pages show; they have no paging handlers.</summary>
-	private const int searchResultRows = 10;
-
 	/// <summary>
 	/// The search pages' results: keeps the #MODE_&lt;MODE&gt;_START# block of the current mode and
-	/// drops the others, repeats the #RESULT_START# row per result (#RESULT_ID#, #RESULT_DESC#; the
-	/// first rows only), and fills #RESULT_COUNT#, #SEARCH_MODE# and #SEARCH_NAME#.
+	/// drops the others, repeats the #RESULT_START# row per result (#RESULT_ID#, #RESULT_DESC#),
+	/// and fills #RESULT_COUNT#, #SEARCH_MODE# and #SEARCH_NAME#.
 	/// </summary>
 	public static string ConvertSearchResults(string source, Enum currentMode, string modeName, string searchName, List<KeyValuePair<int, string>> results)
 	{
@@ -64,12 +61,12 @@ public static class DebugPageUtil
 		}
 		string row = ExtractBlock(ref source, "RESULT");
 		string rows = string.Empty;
-		for (int i = 0; i < results.Count && i < searchResultRows; i++)
+		foreach (KeyValuePair<int, string> result in results)
 		{
-			rows += row.Replace("#RESULT_ID#", results[i].Key.ToString()).Replace("#RESULT_DESC#", results[i].Value);
+			rows += row.Replace("#RESULT_ID#", result.Key.ToString()).Replace("#RESULT_DESC#", result.Value);
 		}
 		source = source.Replace("#RESULT_REPLACED#", rows);
-		source = source.Replace("#RESULT_COUNT#", results.Count + "件" + (results.Count > searchResultRows ? "(先頭" + searchResultRows + "件)" : ""));
+		source = source.Replace("#RESULT_COUNT#", results.Count + "件");
 		source = source.Replace("#SEARCH_MODE#", modeName);
 		// A comma would split the design line.
 		return source.Replace("#SEARCH_NAME#", searchName.Replace(",", ""));
