@@ -86,7 +86,7 @@ public static class StringExtensions
 {
 	/// <summary>
 	/// Breaks the text into lines of at most charsPerLine characters with a written \n, as the
-	/// layout lines expect; line breaks already in the text start a new count.
+	/// layout lines expect.
 	/// </summary>
 	public static string ToMultiline(this string text, int charsPerLine)
 	{
@@ -94,7 +94,6 @@ public static class StringExtensions
 		int count = 0;
 		foreach (char c in text)
 		{
-			if (c == '\n') { builder.Append("\\n"); count = 0; continue; }
 			if (count == charsPerLine) { builder.Append("\\n"); count = 0; }
 			builder.Append(c);
 			count++;
