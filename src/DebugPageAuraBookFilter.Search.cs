@@ -1,8 +1,6 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 
 // The aura book filter's search: finding books and laying out the results.
 public partial class DebugPageAuraBookFilter

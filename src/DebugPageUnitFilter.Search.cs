@@ -1,8 +1,5 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 
 // The unit filter's search: finding units and laying out the results.
 public partial class DebugPageUnitFilter
