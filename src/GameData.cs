@@ -48,7 +48,7 @@ public class Unit
 	public int attr;
 
 	/// <summary>Set by GlobalObject when the master data is loaded.</summary>
-	public static int[] levelExp = new int[] { 0 };
+	public static int[] levelExp;
 
 	public bool CanBattle { get { return battle; } }
 

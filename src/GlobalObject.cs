@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using LitJson;
 
@@ -39,11 +40,6 @@ public class GlobalObject : MonoBehaviour
 		instance = this;
 		playerInfo = PlayerInfo.Load();
 		playerParamInfo = new PlayerParamInfo();
-		units = new Dictionary<int, Unit>();
-		unitIdList = new List<int>();
-		skills = new Dictionary<int, Skill>();
-		abilitySkills = new Dictionary<int, AbilitySkill>();
-		auraBooks = new Dictionary<int, AuraBook.AuraBookData>();
 		dungeonInfo = new DungeonInfo();
 		arenaId = -1;
 		hxmManagerInfo = new HunterMissionManageInfo();
@@ -55,16 +51,11 @@ public class GlobalObject : MonoBehaviour
 	public void StartLoadGameData()
 	{
 		master = JsonMapper.ToObject<GameMaster>(Resources.Load<TextAsset>("Master").text);
-		units.Clear();
-		skills.Clear();
-		abilitySkills.Clear();
-		auraBooks.Clear();
-		master.units.ForEach(u => units[u.id] = u);
-		unitIdList = new List<int>(units.Keys);
-		unitIdList.Sort();
-		master.skills.ForEach(s => skills[s.id] = s);
-		master.abilitySkills.ForEach(a => abilitySkills[a.id] = a);
-		master.auraBooks.ForEach(b => auraBooks[b.id] = b);
+		units = master.units.ToDictionary(u => u.id);
+		unitIdList = units.Keys.OrderBy(id => id).ToList();
+		skills = master.skills.ToDictionary(s => s.id);
+		abilitySkills = master.abilitySkills.ToDictionary(a => a.id);
+		auraBooks = master.auraBooks.ToDictionary(b => b.id);
 		dungeonInfo.dungeons = master.dungeons;
 		playerParamInfo.maxRank = master.rankExp.Length;
 		Unit.levelExp = master.levelExp;
