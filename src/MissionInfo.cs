@@ -58,12 +58,9 @@ public class DungeonInfo
 {
 	public List<DungeonList> dungeons = new List<DungeonList>();
 
+	/// <summary>Null when the dungeon has fewer stages (the callers check the dungeon first).</summary>
 	public StageInfo GetStageInfo(int dungeonType, int dungeonIndex, int stageIndex)
 	{
-		if (!dungeons.IsValidIndex(dungeonType) || !dungeons[dungeonType].dungeonList.IsValidIndex(dungeonIndex))
-		{
-			return null;
-		}
 		List<StageInfo> stages = dungeons[dungeonType].dungeonList[dungeonIndex].stages;
 		return stages.IsValidIndex(stageIndex) ? stages[stageIndex] : null;
 	}
