@@ -38,7 +38,6 @@ public class Unit
 	public int[] abilityID;
 	public int limitedAuraIdArena;
 	public bool battle;
-	// Stats at level 1.
 	public int hp;
 	public int atkPow;
 	public int recovery;

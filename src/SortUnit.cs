@@ -47,15 +47,15 @@ public class SortUnit
 			return GetValue(info, sortType).ToString();
 		}
 
-		// The unit's value at the member's level: hp, attack and recovery grow with the level.
+		// The unit's stat that the order is by; the member's number for No.
 		static int GetValue(UnitInfo info, SortType sortType)
 		{
 			Unit unit = GlobalObject.instance.GetUnit(info.mi.unitId);
 			switch (sortType)
 			{
-				case SortType.Hp: return unit.hp * info.mi.level;
-				case SortType.AtkPow: return unit.atkPow * info.mi.level;
-				case SortType.Recovery: return unit.recovery * info.mi.level;
+				case SortType.Hp: return unit.hp;
+				case SortType.AtkPow: return unit.atkPow;
+				case SortType.Recovery: return unit.recovery;
 				case SortType.AtkSpeed: return unit.atkSpeed;
 				case SortType.AtkRange: return unit.atkRange;
 				case SortType.Type: return unit.type;
