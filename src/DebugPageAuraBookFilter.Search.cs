@@ -7,7 +7,7 @@ public partial class DebugPageAuraBookFilter
 {
 	protected override string DesignConverter(string source)
 	{
-		List<KeyValuePair<int, string>> results = auraBooks.Select(found => go.GetAuraBook(found.GetSeqID())).Select(book => new KeyValuePair<int, string>(book.GetSeqID(), "ID:" + book.GetSeqID() + " " + book.GetName() + " ☆" + book.GetRare())).ToList();
+		List<KeyValuePair<int, string>> results = auraBooks.Select(book => new KeyValuePair<int, string>(book.GetSeqID(), "ID:" + book.GetSeqID() + " " + book.GetName() + " ☆" + book.GetRare())).ToList();
 		return DebugPageUtil.ConvertSearchResults(source, searchFilterMode, GetSearchFilterModeName(searchFilterMode), searchName, results);
 	}
 
@@ -20,15 +20,7 @@ public partial class DebugPageAuraBookFilter
 	/// <summary>The existing books whose ids IsValidAuraBookId accepts, in ascending order.</summary>
 	private List<int> GetValidAuraBookIds()
 	{
-		List<int> ids = new List<int>();
-		for (int id = 20000; id < 30000; ++id)
-		{
-			if (IsValidAuraBookId(id) && go.IsExistAuraBook(id))
-			{
-				ids.Add(id);
-			}
-		}
-		return ids;
+		return go.auraBooks.Keys.Where(IsValidAuraBookId).OrderBy(id => id).ToList();
 	}
 
 	/// <summary>
@@ -38,7 +30,7 @@ public partial class DebugPageAuraBookFilter
 	private IEnumerator TaskSearchAuraBookId(int delta)
 	{
 		List<int> ids = GetValidAuraBookIds();
-		if (delta != 0 && ids.Count > 0)
+		if (delta != 0)
 		{
 			int i = (delta > 0) ? ids.FindIndex(id => id >= auraBookId) : ids.FindLastIndex(id => id <= auraBookId);
 			if (i < 0)
@@ -57,7 +49,7 @@ public partial class DebugPageAuraBookFilter
 		auraBooks.Clear();
 		foreach (int id in GetValidAuraBookIds())
 		{
-			AuraBook.IAuraBookData book = go.GetAuraBook(id);
+			AuraBook.AuraBookData book = go.auraBooks[id];
 			bool match;
 			switch (searchFilterMode)
 			{
@@ -67,7 +59,7 @@ public partial class DebugPageAuraBookFilter
 			}
 			if (match)
 			{
-				auraBooks.Add((AuraBook.AuraBookData)book);
+				auraBooks.Add(book);
 			}
 		}
 	}
