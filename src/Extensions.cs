@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -30,28 +31,13 @@ public static class ListExtention
 {
 	public static int[] FindAllIndex<T>(this List<T> list, Predicate<T> match)
 	{
-		List<int> indices = new List<int>();
-		for (int i = 0; i < list.Count; i++)
-		{
-			if (match(list[i])) { indices.Add(i); }
-		}
-		return indices.ToArray();
+		return Enumerable.Range(0, list.Count).Where(i => match(list[i])).ToArray();
 	}
 
-	/// <summary>
-	/// The highest (or lowest) key that the selector gives over the list; default when it is empty.
-	/// </summary>
+	/// <summary>The highest (or lowest) key that the selector gives over the list.</summary>
 	public static TKey FindBestPriority<TKey, T>(List<T> list, Func<T, TKey> selector, bool highest)
 	{
-		TKey best = default(TKey);
-		Comparer<TKey> comparer = Comparer<TKey>.Default;
-		for (int i = 0; i < list.Count; i++)
-		{
-			TKey key = selector(list[i]);
-			int order = comparer.Compare(key, best);
-			if (i == 0 || (highest ? order > 0 : order < 0)) { best = key; }
-		}
-		return best;
+		return highest ? list.Max(selector) : list.Min(selector);
 	}
 
 	public static bool IsValidIndex<T>(this IList<T> list, int index)
@@ -64,21 +50,12 @@ public static class EnumerableForUnityExtension
 {
 	public static int MinForUnity(this IEnumerable<int> source)
 	{
-		bool any = false;
-		int min = 0;
-		foreach (int value in source)
-		{
-			if (!any || value < min) { min = value; }
-			any = true;
-		}
-		return min;
+		return source.Min();
 	}
 
 	public static int SumForUnity<T>(this IEnumerable<T> source, Func<T, int> selector)
 	{
-		int sum = 0;
-		foreach (T item in source) { sum += selector(item); }
-		return sum;
+		return source.Sum(selector);
 	}
 }
 
