@@ -39,8 +39,6 @@ public class GlobalObject : MonoBehaviour
 	{
 		instance = this;
 		playerInfo = PlayerInfo.Load();
-		playerParamInfo = new PlayerParamInfo();
-		dungeonInfo = new DungeonInfo();
 		arenaId = -1;
 		hxmManagerInfo = new HunterMissionManageInfo();
 		hxmDungeonInfo = new HunterMissionDungeonInfo();
@@ -56,8 +54,8 @@ public class GlobalObject : MonoBehaviour
 		skills = master.skills.ToDictionary(s => s.id);
 		abilitySkills = master.abilitySkills.ToDictionary(a => a.id);
 		auraBooks = master.auraBooks.ToDictionary(b => b.id);
-		dungeonInfo.dungeons = master.dungeons;
-		playerParamInfo.maxRank = master.rankExp.Length;
+		dungeonInfo = new DungeonInfo { dungeons = master.dungeons };
+		playerParamInfo = new PlayerParamInfo { maxRank = master.rankExp.Length };
 		Unit.levelExp = master.levelExp;
 		isLoadGameDataFinished = true;
 	}

@@ -56,7 +56,7 @@ public class StageClearInfo
 /// </summary>
 public class DungeonInfo
 {
-	public List<DungeonList> dungeons = new List<DungeonList>();
+	public List<DungeonList> dungeons;
 
 	/// <summary>Null when the dungeon has fewer stages (the callers check the dungeon first).</summary>
 	public StageInfo GetStageInfo(int dungeonType, int dungeonIndex, int stageIndex)
