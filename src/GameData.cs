@@ -1,5 +1,3 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -40,7 +38,6 @@ public class Unit
 	public int[] abilityID;
 	public int limitedAuraIdArena;
 	public bool battle;
-	// Stats at level 1.
 	public int hp;
 	public int atkPow;
 	public int recovery;
@@ -50,7 +47,7 @@ public class Unit
 	public int attr;
 
 	/// <summary>Set by GlobalObject when the master data is loaded.</summary>
-	public static int[] levelExp = new int[] { 0 };
+	public static int[] levelExp;
 
 	public bool CanBattle { get { return battle; } }
 

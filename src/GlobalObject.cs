@@ -1,6 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using LitJson;
 
@@ -28,9 +28,6 @@ public class GlobalObject : MonoBehaviour
 	/// <summary>The running arena event (-1 none) and the player's points in it.</summary>
 	public int arenaId { get; private set; }
 	public int arenaPoint { get; private set; }
-	/// <summary>Time of the last arena info, and the arena opponents shown; the reset methods clear them.</summary>
-	public float arenaInfoUpdateTime { get; private set; }
-	public List<object> currentArenaList { get; private set; }
 
 	public HunterMissionManageInfo hxmManagerInfo { get; set; }
 	public HunterMissionDungeonInfo hxmDungeonInfo { get; private set; }
@@ -42,15 +39,7 @@ public class GlobalObject : MonoBehaviour
 	{
 		instance = this;
 		playerInfo = PlayerInfo.Load();
-		playerParamInfo = new PlayerParamInfo();
-		units = new Dictionary<int, Unit>();
-		unitIdList = new List<int>();
-		skills = new Dictionary<int, Skill>();
-		abilitySkills = new Dictionary<int, AbilitySkill>();
-		auraBooks = new Dictionary<int, AuraBook.AuraBookData>();
-		dungeonInfo = new DungeonInfo();
 		arenaId = -1;
-		currentArenaList = new List<object>();
 		hxmManagerInfo = new HunterMissionManageInfo();
 		hxmDungeonInfo = new HunterMissionDungeonInfo();
 		missionInfo = new MissionInfo();
@@ -60,18 +49,13 @@ public class GlobalObject : MonoBehaviour
 	public void StartLoadGameData()
 	{
 		master = JsonMapper.ToObject<GameMaster>(Resources.Load<TextAsset>("Master").text);
-		units.Clear();
-		skills.Clear();
-		abilitySkills.Clear();
-		auraBooks.Clear();
-		master.units.ForEach(u => units[u.id] = u);
-		unitIdList = new List<int>(units.Keys);
-		unitIdList.Sort();
-		master.skills.ForEach(s => skills[s.id] = s);
-		master.abilitySkills.ForEach(a => abilitySkills[a.id] = a);
-		master.auraBooks.ForEach(b => auraBooks[b.id] = b);
-		dungeonInfo.dungeons = master.dungeons;
-		playerParamInfo.maxRank = master.rankExp.Length;
+		units = master.units.ToDictionary(u => u.id);
+		unitIdList = units.Keys.OrderBy(id => id).ToList();
+		skills = master.skills.ToDictionary(s => s.id);
+		abilitySkills = master.abilitySkills.ToDictionary(a => a.id);
+		auraBooks = master.auraBooks.ToDictionary(b => b.id);
+		dungeonInfo = new DungeonInfo { dungeons = master.dungeons };
+		playerParamInfo = new PlayerParamInfo { maxRank = master.rankExp.Length };
 		Unit.levelExp = master.levelExp;
 		isLoadGameDataFinished = true;
 	}
@@ -137,17 +121,15 @@ public class GlobalObject : MonoBehaviour
 	{
 		arenaId = aid;
 		arenaPoint = bp;
-		arenaInfoUpdateTime = Time.time;
 	}
 
+	// Nothing here keeps an arena timer or opponent list: there is nothing to reset.
 	public void ResetArenaInfoUpdateTimer()
 	{
-		arenaInfoUpdateTime = 0;
 	}
 
 	public void ResetCurrentArenaList()
 	{
-		currentArenaList.Clear();
 	}
 
 	/// <summary>Fills hxmDungeonInfo and hxmManagerInfo from a huntermission/info reply.</summary>

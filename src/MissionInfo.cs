@@ -1,7 +1,4 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using UnityEngine;
 
 public enum DungeonType
 {
@@ -59,14 +56,11 @@ public class StageClearInfo
 /// </summary>
 public class DungeonInfo
 {
-	public List<DungeonList> dungeons = new List<DungeonList>();
+	public List<DungeonList> dungeons;
 
+	/// <summary>Null when the dungeon has fewer stages (the callers check the dungeon first).</summary>
 	public StageInfo GetStageInfo(int dungeonType, int dungeonIndex, int stageIndex)
 	{
-		if (!dungeons.IsValidIndex(dungeonType) || !dungeons[dungeonType].dungeonList.IsValidIndex(dungeonIndex))
-		{
-			return null;
-		}
 		List<StageInfo> stages = dungeons[dungeonType].dungeonList[dungeonIndex].stages;
 		return stages.IsValidIndex(stageIndex) ? stages[stageIndex] : null;
 	}
