@@ -8,7 +8,19 @@ public partial class DebugPageAuraBookFilter
 	protected override string DesignConverter(string source)
 	{
 		List<KeyValuePair<int, string>> results = auraBooks.Select(book => new KeyValuePair<int, string>(book.GetSeqID(), "ID:" + book.GetSeqID() + " " + book.GetName() + " ☆" + book.GetRare())).ToList();
-		return DebugPageUtil.ConvertSearchResults(source, searchFilterMode, GetSearchFilterModeName(searchFilterMode), searchName, results);
+		return DebugPageUtil.ConvertSearchResults(source, searchFilterMode, GetSearchFilterModeName(searchFilterMode), searchName, results, ref page);
+	}
+
+	private void OnPagePrev()
+	{
+		page--;
+		ChangePage(this);
+	}
+
+	private void OnPageNext()
+	{
+		page++;
+		ChangePage(this);
 	}
 
 	// Only digits can be typed into the ID input.
@@ -46,6 +58,7 @@ public partial class DebugPageAuraBookFilter
 	/// <summary>Books whose id, name or skill explanation (by mode) matches.</summary>
 	private void UpdateAuraBooks()
 	{
+		page = 0;
 		auraBooks.Clear();
 		foreach (int id in GetValidAuraBookIds())
 		{

@@ -7,7 +7,19 @@ public partial class DebugPageUnitFilter
 	protected override string DesignConverter(string source)
 	{
 		List<KeyValuePair<int, string>> results = units.Select(unit => new KeyValuePair<int, string>(unit.id, "ID:" + unit.id + " " + unit.nameJP + " ☆" + unit.rare)).ToList();
-		return DebugPageUtil.ConvertSearchResults(source, searchFilterMode, GetSearchFilterModeName(searchFilterMode), searchName, results);
+		return DebugPageUtil.ConvertSearchResults(source, searchFilterMode, GetSearchFilterModeName(searchFilterMode), searchName, results, ref page);
+	}
+
+	private void OnPagePrev()
+	{
+		page--;
+		ChangePage(this);
+	}
+
+	private void OnPageNext()
+	{
+		page++;
+		ChangePage(this);
 	}
 
 	// Only digits can be typed into the ID input.
@@ -23,6 +35,7 @@ public partial class DebugPageUnitFilter
 	private void UpdateUnits()
 	{
 		GlobalObject go = GlobalObject.instance;
+		page = 0;
 		units.Clear();
 		foreach (int id in go.unitIdList)
 		{

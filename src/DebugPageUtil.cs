@@ -46,12 +46,16 @@ public static class DebugPageUtil
 		return block;
 	}
 
+	/// <summary>Result rows on one page of the search pages.</summary>
+	private const int searchRowsPerPage = 10;
+
 	/// <summary>
 	/// The search pages' results: keeps the #MODE_&lt;MODE&gt;_START# block of the current mode and
-	/// drops the others, repeats the #RESULT_START# row per result (#RESULT_ID#, #RESULT_DESC#),
-	/// and fills #RESULT_COUNT#, #SEARCH_MODE# and #SEARCH_NAME#.
+	/// drops the others, repeats the #RESULT_START# row (#RESULT_ID#, #RESULT_DESC#) for the results
+	/// of the given page (wrapped into range), and fills #RESULT_COUNT# (count and page),
+	/// #SEARCH_MODE# and #SEARCH_NAME#.
 	/// </summary>
-	public static string ConvertSearchResults(string source, Enum currentMode, string modeName, string searchName, List<KeyValuePair<int, string>> results)
+	public static string ConvertSearchResults(string source, Enum currentMode, string modeName, string searchName, List<KeyValuePair<int, string>> results, ref int page)
 	{
 		foreach (Enum mode in Enum.GetValues(currentMode.GetType()))
 		{
@@ -59,14 +63,16 @@ public static class DebugPageUtil
 			string block = ExtractBlock(ref source, name);
 			source = source.Replace("#" + name + "_REPLACED#", mode.Equals(currentMode) ? block : string.Empty);
 		}
+		int pages = Math.Max(1, (results.Count + searchRowsPerPage - 1) / searchRowsPerPage);
+		page = (page % pages + pages) % pages;
 		string row = ExtractBlock(ref source, "RESULT");
 		string rows = string.Empty;
-		foreach (KeyValuePair<int, string> result in results)
+		for (int i = page * searchRowsPerPage; i < results.Count && i < (page + 1) * searchRowsPerPage; i++)
 		{
-			rows += row.Replace("#RESULT_ID#", result.Key.ToString()).Replace("#RESULT_DESC#", result.Value);
+			rows += row.Replace("#RESULT_ID#", results[i].Key.ToString()).Replace("#RESULT_DESC#", results[i].Value);
 		}
 		source = source.Replace("#RESULT_REPLACED#", rows);
-		source = source.Replace("#RESULT_COUNT#", results.Count + "件");
+		source = source.Replace("#RESULT_COUNT#", results.Count + "件 (" + (page + 1) + "/" + pages + ")");
 		source = source.Replace("#SEARCH_MODE#", modeName);
 		// A comma would split the design line.
 		return source.Replace("#SEARCH_NAME#", searchName.Replace(",", ""));

@@ -10,6 +10,13 @@ public class FilterTests
 		using (var s = new Session())
 		{
 			s.Tap("ユニット検索");
+			// No name: every unit, ten a page; the pages wrap.
+			s.Tap("検索");
+			Assert.Contains("結果 14件 (1/2)", s.screen);
+			Assert.DoesNotContain("ID:40 ", s.screen);
+			s.Tap("◀", "結果");
+			Assert.Contains("結果 14件 (2/2)", s.screen);
+			Assert.Contains("ID:40 ", s.screen);
 			s.Type("名前", "剣士");
 			s.Tap("検索");
 			Assert.Contains("結果 3件", s.screen);
