@@ -460,11 +460,10 @@ public class DebugPageUserMenu : DebugPageBase
 
 	void OnSyncArena ()
 	{
-		// Starts the arena fetch without waiting and reopens this page at once. The page may show
-		// the old arena state until the fetch completes.
+		// Starts the arena fetch and reopens this page once its reply is in.
 		GlobalObject go = GlobalObject.instance;
 		go.net.StartArenaInfo ();
-		ChangePage (this);
+		StartCoroutine (MargeEnumerator (DebugPageTaskUtil.Task.TaskWaitAppNetIsDone (), ActionToEnumerator (() => ChangePage (this))));
 	}
 	
 	//--------------------------------

@@ -1,5 +1,9 @@
+using System;
 using System.Linq;
+using System.Net.Sockets;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -64,7 +68,10 @@ public class UserMenuTests
 		using (var s = new Session())
 		{
 			s.Tap("ユーザー");
+			// The reply comes after the page's slide: the page shows it all the same.
+			HoldServer(s, 500);
 			s.Tap("同期");
+			Assert.Contains("イベント状態:開催中", s.screen);
 			Dial(s, "闘技P", "＋", "＋", "適用");
 			Assert.Equal(2, s.user.arenaPoints[s.server.data.arena.aid]);
 			s.Tap("同期");
@@ -176,6 +183,16 @@ public class UserMenuTests
 			Assert.Empty(s.server.users);
 			Assert.Equal("", PlayerInfo.Load().ckey);
 		}
+	}
+
+	// Keeps the server's one request thread on a request whose body comes only after the time given.
+	static void HoldServer(Session s, int milliseconds)
+	{
+		var url = new Uri(s.server.url);
+		var client = new TcpClient(url.Host, url.Port);
+		byte[] head = Encoding.ASCII.GetBytes("POST /hold HTTP/1.1\r\nHost: " + url.Authority + "\r\nContent-Length: 1\r\n\r\n");
+		client.GetStream().Write(head, 0, head.Length);
+		Task.Delay(milliseconds).ContinueWith(t => { client.GetStream().WriteByte(0); client.Dispose(); });
 	}
 
 	// Taps the buttons, in turn, on the screen line that shows the item name.
