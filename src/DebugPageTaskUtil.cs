@@ -105,6 +105,27 @@ namespace DebugPageTaskUtil
 			}
 		}
 
+		/// <summary>
+		/// Loads what the dungeon pages read and the game has loaded before it opens the debug menu:
+		/// the hunter mission info and the dungeon lists, applied as those pages apply them.
+		/// </summary>
+		public static IEnumerator TaskLoadDungeonInfo()
+		{
+			GlobalObject go = GlobalObject.instance;
+			go.net.StartHxMInfo();
+			yield return TaskWaitAppNetIsDone();
+			go.hxmManagerInfo = new HunterMissionManageInfo();
+			go.ApplyHxMInfo(go.net.resHxMInfo);
+			go.net.StartDungeonList(DungeonType.All);
+			yield return TaskWaitAppNetIsDone();
+			if (go.net.phase != Phase.Error)
+			{
+				go.playerInfo.stageClearInfos.Clear();
+				go.ApplyDungeonListAll(go.net.resDungeonListAll);
+				go.playerInfo.Save();
+			}
+		}
+
 		/// <summary>One debug/addunit per unit. A given hash gets "success" and "resData" (the last added ResUnit).</summary>
 		public static AsyncTask<bool> CreateAsyncTaskAddMultiUnits(List<UnitData> units, Hashtable hash = null)
 		{

@@ -179,8 +179,9 @@ public class DebugPageUserMenu : DebugPageBase
 	void OnAuth ()
 	{
 		// TaskAuth2 re-enables the widgets through the base method; this page's own call makes
-		// isEnable follow, so the back key works after authenticating.
-		StartCoroutine (MargeEnumerator (TaskAuth2 (), ActionToEnumerator (() => ChangeAllWidgetEnable (true))));
+		// isEnable follow, so the back key works after authenticating. The dungeon pages' data is
+		// loaded in between.
+		StartCoroutine (MargeEnumerator (TaskAuth2 (), DebugPageTaskUtil.Task.TaskLoadDungeonInfo (), ActionToEnumerator (() => ChangeAllWidgetEnable (true))));
 	}
 
 	/// <summary>

@@ -81,7 +81,6 @@ public class DungeonTests
 		using (var s = new Session())
 		{
 			Open(s, "イベント");
-			s.Tap("リスト取得");
 			Assert.Contains("4件中 1-4 / (1/1)", s.screen);
 			s.Tap("切替", "ﾀｲﾄﾙ:塔の一階");
 			Assert.Equal(2011, Assert.Single(s.user.specialClears));
@@ -123,6 +122,10 @@ public class DungeonTests
 		using (var s = new Session())
 		{
 			Open(s, "ハンターミッション");
+			// 認証 has loaded the missions: a category lists them on its first open.
+			s.Tap("防衛");
+			Assert.Contains("村の門を守り抜け", s.screen);
+			s.Tap("もどる");
 			s.Tap("全達成");
 			Assert.True(s.Usable("全リセット"));
 			Assert.Equal(8, s.user.missions.Count(m => m.Value == 1));
