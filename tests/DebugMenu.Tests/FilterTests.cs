@@ -12,10 +12,10 @@ public class FilterTests
 			s.Tap("ユニット検索");
 			// No name: every unit, ten a page; the pages wrap.
 			s.Tap("検索");
-			Assert.Contains("結果 14件 (1/2)", s.screen);
+			Assert.Contains("結果 15件 (1/2)", s.screen);
 			Assert.DoesNotContain("ID:40 ", s.screen);
 			s.Tap("◀", "結果");
-			Assert.Contains("結果 14件 (2/2)", s.screen);
+			Assert.Contains("結果 15件 (2/2)", s.screen);
 			Assert.Contains("ID:40 ", s.screen);
 			s.Type("名前", "剣士");
 			s.Tap("検索");
@@ -32,6 +32,15 @@ public class FilterTests
 			Assert.Contains("結果 1件", s.screen);
 			s.Type("ID ", "4");
 			Assert.Contains("(NO DATA)", s.screen);
+			// With both battle filters off, stepping stops only on ID 0, from either side.
+			s.Tap("戦闘OK");
+			s.Tap("非戦OK");
+			s.Type("ID ", "5");
+			s.Tap("+1", "ID ");
+			Assert.Contains("ID:0 / ダミー", s.screen);
+			s.Type("ID ", "5");
+			s.Tap("-1", "ID ");
+			Assert.Contains("ID:0 / ダミー", s.screen);
 		}
 	}
 
@@ -67,7 +76,7 @@ public class FilterTests
 			s.Tap("ユニット検索");
 			s.Tap("戦闘OK");
 			s.Tap("検索");
-			Assert.Contains("結果 3件", s.screen);
+			Assert.Contains("結果 4件", s.screen);
 			Assert.Contains("ID:20 練習用人形", s.screen);
 			s.Tap("非戦OK");
 			s.Tap("検索");
@@ -97,11 +106,11 @@ public class FilterTests
 		{
 			s.Tap("ユニット検索");
 			s.Tap("検索方法 切替");
-			s.Type("ID ", "1");
+			s.Type("ID ", "0");
 			s.Tap("-1", "ID ");
 			Assert.Contains("ID:40 / 旅の商人", s.screen);
 			s.Tap("+1", "ID ");
-			Assert.Contains("ID:1 / 見習い剣士", s.screen);
+			Assert.Contains("ID:0 / ダミー", s.screen);
 			s.Type("ID ", "ab");
 			Assert.Contains("<4> 0", s.screen);
 			s.Type("ID ", "13");

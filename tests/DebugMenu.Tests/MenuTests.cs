@@ -96,7 +96,7 @@ public class MenuTests
 			s.Tap("－", "ID  ");
 			Assert.Contains("ID  3*1*", s.screen);
 			Assert.Contains("影の忍び ☆5", s.screen);
-			// Above the highest id it wraps to 0, not a unit, and goes on to 1.
+			// Above the highest id it wraps to 0, no battle unit, and goes on to 1.
 			s.Tap("＋", "ID  ");
 			Assert.Contains("ID  *1*", s.screen);
 			Assert.Contains("見習い剣士 ☆3", s.screen);
