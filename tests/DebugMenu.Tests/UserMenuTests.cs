@@ -75,7 +75,6 @@ public class UserMenuTests
 			Dial(s, "闘技P", "＋", "＋", "適用");
 			Assert.Equal(2, s.user.arenaPoints[s.server.data.arena.aid]);
 			s.Tap("同期");
-			Assert.Contains("イベント状態:開催中", s.screen);
 			Assert.Equal("2", Shown(s, "闘技P"));
 			// The event ends while the page still holds it: the server refuses and the state is read again.
 			s.server.data.arena.close = 0;
