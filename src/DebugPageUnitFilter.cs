@@ -350,8 +350,6 @@ public partial class DebugPageUnitFilter : DebugPageBase
             // continues from 0.
             if (unitId < 0) unitId = 4999;
             else if (5000 <= unitId) unitId = 0;
-
-            StartCoroutine(TaskSearchUnitId(delta));
         }
         UpdateUIInputId();
     }
@@ -492,6 +490,7 @@ public partial class DebugPageUnitFilter : DebugPageBase
         }
         if (!string.IsNullOrEmpty(task.error))
         {
+            ChangeAllWidgetEnable(true);
             label.text = "[ff0000]NET ERR";
             yield break;
         }

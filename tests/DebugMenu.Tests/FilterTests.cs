@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // The unit filter, the unit hack, the aura book filter and the deck templates.
@@ -111,6 +112,12 @@ public class FilterTests
 			Assert.Contains("ID:40 / 旅の商人", s.screen);
 			s.Tap("+1", "ID ");
 			Assert.Contains("ID:0 / ダミー", s.screen);
+			// One search steps one ID a frame: -1 from 0 wraps to 4999, then 20 frames count down 20.
+			var filter = (DebugPageUnitFilter)Object.FindObjectsOfType(typeof(DebugPageUnitFilter))[0];
+			filter.gameObject.SendMessage("OnDeltaId", "-1");
+			for (int i = 0; i < 20; i++) { Engine.RunFrame(); }
+			Assert.Contains("<4> 4979", s.player.Screen());
+			Assert.Contains("ID:40 / 旅の商人", s.Do(""));
 			s.Type("ID ", "ab");
 			Assert.Contains("<4> 0", s.screen);
 			s.Type("ID ", "13");
@@ -289,6 +296,12 @@ public class FilterTests
 			Assert.True(s.Usable("テンプレートA"));
 			s.Tap("もどる");
 			s.Tap("ブック検索");
+			s.Tap("入手");
+			Assert.Contains("NET ERR", s.screen);
+			Assert.True(s.Usable("入手"));
+			s.Tap("もどる");
+			s.Tap("ユニット検索");
+			s.Tap("検索方法 切替");
 			s.Tap("入手");
 			Assert.Contains("NET ERR", s.screen);
 			Assert.True(s.Usable("入手"));
