@@ -837,7 +837,7 @@ public class DebugPageUserMenu : DebugPageBase
 		AppNet net = go.net;
 		net.ReadyDebugJSON ("modExp")
 			.AddParam ("exp", cluiExp.dialEditor.GetSafeValue ())
-			.RunBy<ResDebugModRank>(RecieveAPIModRank);
+			.RunBy<ResDebugModRank>(RecieveAPIModExp);
 	}
 
 	/// <summary>
@@ -1029,7 +1029,7 @@ public class DebugPageUserMenu : DebugPageBase
 	void RecieveAPIContinuousLoginCount (ResBase res)
 	{
 		if (res == null) {
-			cluiLoginCount.NetErrorPostProcess ();
+			cluiDailyLoginCount.NetErrorPostProcess ();
 			return;
 		}
 		

@@ -161,6 +161,9 @@ public class UserMenuTests
 			s.server.Stop();
 			Dial(s, "ｼﾞｪﾆｰ", "＋", "適用");
 			Assert.Equal("失敗(ﾈｯﾄﾜｰｸ)", Shown(s, "ｼﾞｪﾆｰ"));
+			Dial(s, "経験値", "＋", "適用");
+			Assert.Equal("失敗(ﾈｯﾄﾜｰｸ)", Shown(s, "経験値"));
+			Assert.Equal("1", Shown(s, "ランク"));
 			Dial(s, "通算ログイン", "＋", "適用");
 			Assert.Equal("失敗(ﾈｯﾄﾜｰｸ)", Shown(s, "通算ログイン"));
 			s.Tap("誕生日リセット");
