@@ -135,21 +135,22 @@ public partial class PageLayout : MonoBehaviour
         rootWidget.maxHeight = 640f;
 		current = rootWidget;
 		tokens.Clear();
-		// Splits on '\n' only, with no quoting, so a field can never contain a comma.
-		string[] code = source.Split('\n');
+		// Splits on line breaks ("\r\n" or "\n"), with no quoting, so a field can never contain a comma.
+		string[] code = source.Replace("\r\n", "\n").Split('\n');
 		for (int i = 0; i < code.Length; i++) {
 			tokens.Add(code[i].Split(tokenSplitter).ToList());
 		}
 		for (int i = 0; i < tokens.Count; i++) {
-			// Any exception on a line, including a layout mismatch, drops just that line, and
-			// parsing continues with the next.
+			// Any exception on a line, including a layout mismatch, drops just that line and is
+			// logged, and parsing continues with the next.
 			try{
 				switch (tokens[i][0]) {
 				case "Default": ProcessDefault(i); break;
 				case "Layout": ProcessLayout(i); break;
 				case "Widget": ProcessWidget(i); break;
 				}
-			}catch (Exception) {
+			}catch (Exception e) {
+				Debug.LogException(e);
 			}
             
             // process EVERY tick

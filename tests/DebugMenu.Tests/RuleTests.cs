@@ -15,7 +15,8 @@ public class RuleTests
 		void OnGo(GameObject go) { got.Add(go); }
 	}
 
-	// A PageLayout of its own with a callback target "A", built from the design as a page builds it.
+	// A PageLayout of its own with a callback target "A", built from the design as a page builds it,
+	// with the line ends of a design saved on Windows.
 	static PageLayout Build(string design, out Receiver receiver)
 	{
 		Engine.Clear();
@@ -25,7 +26,7 @@ public class RuleTests
 		layout.layoutRoot.parent = layout.transform;
 		receiver = new GameObject("A").AddComponent<Receiver>();
 		layout.targets.Add(new PageLayout.TargetDatabase { name = "A", instance = receiver.gameObject });
-		layout.StartCoroutine(BuildTask(layout, design.Replace("\r", "")));
+		layout.StartCoroutine(BuildTask(layout, design.Replace("\r", "").Replace("\n", "\r\n")));
 		for (int i = 0; i < 10000 && Engine.RunFrame(); i++) { }
 		return layout;
 	}
