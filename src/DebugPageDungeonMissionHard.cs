@@ -188,7 +188,8 @@ public class DebugPageDungeonMissionHard : DebugPageBase
             }
 
             // An out-of-range index is clamped into 0..count-1, then the redraw below runs again
-            // with it. Index 7 with 5 stages becomes 4.
+            // with it. Index 7 with 5 stages becomes 4. With no stages there is nothing to find, and
+            // NO DATA stays.
             if (!found)
             {
                 hardMissionIndex = Mathf.Clamp(hardMissionIndex, 0, i - 1);
@@ -201,7 +202,7 @@ public class DebugPageDungeonMissionHard : DebugPageBase
             label.text = string.Format(string.Format("ﾀｲﾄﾙ:{2}\\nﾀﾞﾝｼﾞｮﾝ:{0:D3} ｽﾃｰｼﾞ:{1:D6}"
                             , foundDungeonId, foundStageId, foundTitle));
 
-            if (!found)
+            if (!found && i > 0)
             {
                 UpdateUI();
             }

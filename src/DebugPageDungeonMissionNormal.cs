@@ -118,8 +118,10 @@ public class DebugPageDungeonMissionNormal : DebugPageBase
                 {
                     result = 0;
                 }
-
-                result = ParseUtil.Int.SafeParse(buffer, value);
+                else
+                {
+                    result = ParseUtil.Int.SafeParse(buffer, value);
+                }
             }
             else
             {
@@ -192,7 +194,8 @@ public class DebugPageDungeonMissionNormal : DebugPageBase
                 }
             }
 
-            // Clamped into 0..count-1 and redrawn once more. With 5 stages, -2 becomes 0.
+            // Clamped into 0..count-1 and redrawn once more. With 5 stages, -2 becomes 0. With no
+            // stages there is nothing to find, and NO DATA stays.
             if (!found)
             {
                 normalMissionIndex = Mathf.Clamp(normalMissionIndex, 0, i - 1);
@@ -205,7 +208,7 @@ public class DebugPageDungeonMissionNormal : DebugPageBase
             label.text = string.Format(string.Format("ﾀｲﾄﾙ:{2}\\nﾀﾞﾝｼﾞｮﾝ:{0:D3} ｽﾃｰｼﾞ:{1:D6}"
                             , foundDungeonId, foundStageId, foundTitle));
 
-            if (!found)
+            if (!found && i > 0)
             {
                 UpdateUI();
             }
