@@ -27,7 +27,7 @@ public abstract class DebugPageDungeonHunterBase : DebugPageBase
 
         go.net.ReadyDebugJSON("huntermission/reset")
                 .Use(false, true, false, false)
-                .AddParam("caregory", category)
+                .AddParam("category", category)
                 .Run(CallbackResponse);
         ChangeAllWidgetEnable(false);
     }
@@ -37,7 +37,7 @@ public abstract class DebugPageDungeonHunterBase : DebugPageBase
 
         go.net.ReadyDebugJSON("huntermission/complete")
                 .Use(false, true, false, false)
-                .AddParam("caregory", category)
+                .AddParam("category", category)
                 .Run(CallbackResponse);
         ChangeAllWidgetEnable(false);
     }

@@ -551,9 +551,9 @@ namespace GameServer
 					return Ok("missions", data.missions.Select(x => new Dictionary<string, object> { { "id", x.id }, { "category", x.category },
 						{ "title", x.title }, { "state", u.missions.GetValueOrDefault(x.id) } }).ToList());
 				case "debug/huntermission/reset":
-					return SetMissions(u, f["caregory"], 0);
+					return SetMissions(u, f["category"], 0);
 				case "debug/huntermission/complete":
-					return SetMissions(u, f["caregory"], 1);
+					return SetMissions(u, f["category"], 1);
 				case "debug/huntermission/resetdungeon":
 					if (!data.missions.Exists(x => x.id == Int(f, "dungeonId")))
 					{
