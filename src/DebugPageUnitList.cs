@@ -335,6 +335,8 @@ public class DebugPageUnitList : DebugPageBase
         // Ordering by no first gives the unit comparison the same input order on every rebuild.
         cacheMembers.Sort((x, y) => x.no - y.no);
         SortCache();
+        // Fewer members can leave fewer pages than the current index.
+        page = Mathf.Min(page, GetPageCount() - 1);
     }
 
     private void SortCache()

@@ -198,6 +198,7 @@ public class DebugPageUnitMaker : DebugPageBase
         }
 
         pageList.cacheMembers.Sort((x, y) => x.no - y.no);
+        pageList.page = Mathf.Min(pageList.page, GetPageCount() - 1);
     }
 
     private void OnOpenList()
