@@ -108,16 +108,14 @@ public class FilterTests
 			s.Tap("ユニット検索");
 			s.Tap("検索方法 切替");
 			s.Type("ID ", "0");
-			s.Tap("-1", "ID ");
-			Assert.Contains("ID:40 / 旅の商人", s.screen);
-			s.Tap("+1", "ID ");
-			Assert.Contains("ID:0 / ダミー", s.screen);
 			// One search steps one ID a frame: -1 from 0 wraps to 4999, then 20 frames count down 20.
 			var filter = (DebugPageUnitFilter)Object.FindObjectsOfType(typeof(DebugPageUnitFilter))[0];
 			filter.gameObject.SendMessage("OnDeltaId", "-1");
 			for (int i = 0; i < 20; i++) { Engine.RunFrame(); }
 			Assert.Contains("<4> 4979", s.player.Screen());
 			Assert.Contains("ID:40 / 旅の商人", s.Do(""));
+			s.Tap("+1", "ID ");
+			Assert.Contains("ID:0 / ダミー", s.screen);
 			s.Type("ID ", "ab");
 			Assert.Contains("<4> 0", s.screen);
 			s.Type("ID ", "13");
