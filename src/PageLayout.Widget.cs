@@ -71,7 +71,7 @@ public partial class PageLayout
 		/// Only the widget mode is set; layoutMode stays None, which routes this widget to the
 		/// widget branch when building.
 		/// </summary>
-		public Widget(WidgetMode layoutMode) { this.widgetMode = layoutMode; }
+		public Widget(WidgetMode widgetMode) { this.widgetMode = widgetMode; }
 
 		
 		/// <summary>

@@ -455,8 +455,8 @@ public partial class PageLayout : MonoBehaviour
 			// Runs after creation, by which time the PageLayoutWidget added below the switch
 			// exists; the typed text is stored as callbackParam before OnSubmit.
 			input.onSubmit = (submit => {
-				PageLayoutWidget obj = go.GetComponent<PageLayoutWidget>();
-				obj.widget.callbackParam = submit;
+				PageLayoutWidget layoutWidget = go.GetComponent<PageLayoutWidget>();
+				layoutWidget.widget.callbackParam = submit;
 				OnSubmit(go);
 			});
 			input.text = string.Empty;
@@ -841,32 +841,32 @@ public partial class PageLayout : MonoBehaviour
 
 	private void OnButton(GameObject go)
 	{
-		PageLayoutWidget obj = go.GetComponent<PageLayoutWidget>();
-		if (obj == null) { return; }
-		var target = targets.Find(t => t.name == obj.widget.callbackTarget);
+		PageLayoutWidget layoutWidget = go.GetComponent<PageLayoutWidget>();
+		if (layoutWidget == null) { return; }
+		var target = targets.Find(t => t.name == layoutWidget.widget.callbackTarget);
 		if (target != null) {
 			// Without a parameter the callback is sent with no argument.
-			if (string.IsNullOrEmpty(obj.widget.callbackParam)) {
-				target.instance.SendMessage(obj.widget.callback);
+			if (string.IsNullOrEmpty(layoutWidget.widget.callbackParam)) {
+				target.instance.SendMessage(layoutWidget.widget.callback);
 			} else {
-				target.instance.SendMessage(obj.widget.callback, obj.widget.callbackParam);
+				target.instance.SendMessage(layoutWidget.widget.callback, layoutWidget.widget.callbackParam);
 			}
 		}
 	}
 	
 	private void OnSubmit(GameObject go)
 	{
-		PageLayoutWidget obj = go.GetComponent<PageLayoutWidget>();
-		if (obj == null) { return; }
-		var target = targets.Find(t => t.name == obj.widget.callbackTarget);
+		PageLayoutWidget layoutWidget = go.GetComponent<PageLayoutWidget>();
+		if (layoutWidget == null) { return; }
+		var target = targets.Find(t => t.name == layoutWidget.widget.callbackTarget);
 		if (target != null) {
 			// With SubmitType,GameObject the receiver gets the input's GameObject instead of the
 			// typed text.
-			Widget.Extention submitValues = obj.widget.extentions.Find(ext => ext.key == "SubmitType" && ext.value == "GameObject");
+			Widget.Extention submitValues = layoutWidget.widget.extentions.Find(ext => ext.key == "SubmitType" && ext.value == "GameObject");
 			if (submitValues != null) {
-				target.instance.SendMessage(obj.widget.callback, obj.gameObject);
+				target.instance.SendMessage(layoutWidget.widget.callback, layoutWidget.gameObject);
 			} else {
-				target.instance.SendMessage(obj.widget.callback, obj.widget.callbackParam);
+				target.instance.SendMessage(layoutWidget.widget.callback, layoutWidget.widget.callbackParam);
 			}
 		}
 	}
@@ -881,8 +881,7 @@ public partial class PageLayout : MonoBehaviour
 	public PageLayoutWidget GetWidget(string handlerName)
 	{
 		var widgets = GetAllWidget();
-		var widget = widgets.Find(obj => obj.widget.handle == handlerName);
-		return widget;
+		return widgets.Find(w => w.widget.handle == handlerName);
 	}
 	public T GetWidgetComponent<T>(string handlerName) where T : Component
 	{
@@ -896,8 +895,7 @@ public partial class PageLayout : MonoBehaviour
 	{
 		var widgets = GetAllWidget();
 		// Handles need not be unique; this returns every match.
-		var targetWidgets = widgets.FindAll(obj => obj.widget.handle == handlerName);
-		return targetWidgets;
+		return widgets.FindAll(w => w.widget.handle == handlerName);
 	}
 
 	
