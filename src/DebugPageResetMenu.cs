@@ -19,10 +19,10 @@ public class DebugPageResetMenu : DebugPageBase
         jsonText = jsonText.Replace(",", "，");
 
         var lines = jsonText.Split(new string[] { "\n" }, StringSplitOptions.None);
-        var line = string.Empty;
-        foreach (var pLine in lines) line += @"Widget,Label,Text," + pLine + @",Width,400,Height,16" + "\n";
+        var widgetLines = string.Empty;
+        foreach (var line in lines) widgetLines += @"Widget,Label,Text," + line + @",Width,400,Height,16" + "\n";
 
-        source = source.Replace(@"#STAGE_CLEAR_INFO#", line);
+        source = source.Replace(@"#STAGE_CLEAR_INFO#", widgetLines);
 
 		return source;
 	}

@@ -530,7 +530,7 @@ public class DebugPageUserMenu : DebugPageBase
 
 		net.ReadyDebugJSON ("cache/clearuserdata")
 		.Use (false, true, false, false)
-		.Run (obj => {
+		.Run (res => {
 		});
 
 		while (net.state == Net.State.Wait) {
@@ -983,7 +983,7 @@ public class DebugPageUserMenu : DebugPageBase
 	/// <summary>
 	/// Starts the api login count.
 	/// </summary>
-	void StartAPIDailyLoginCount ()
+	void StartAPILoginCount ()
 	{
 		AppNet net = GlobalObject.instance.net;
 		
@@ -1228,7 +1228,7 @@ public class DebugPageUserMenu : DebugPageBase
 		cluiStamina.Init (uiControlCenter, this, staminaEditor, "LabelStamina", Validate, StartAPIModStamina);
 		cluiFriendPoint.Init (uiControlCenter, this, friendPointEditor, "LabelFriendPoint", Validate, StartAPIModFriendPoint);
 		cluiGem.Init (uiControlCenter, this, gemEditor, "LabelGem", Validate, StartAPIModGem);
-		cluiLoginCount.Init (uiControlCenter, this, loginCountEditor, "LabelLoginCount", Validate, StartAPIDailyLoginCount);
+		cluiLoginCount.Init (uiControlCenter, this, loginCountEditor, "LabelLoginCount", Validate, StartAPILoginCount);
 		cluiDailyLoginCount.Init (uiControlCenter, this, dailyLoginCountEditor, "LabelDailyLoginCount", Validate, StartAPIContinuousLoginCount);
 		cluiAlterLoginTime.Init (uiControlCenter, this, alterLoginTimeEditor, "LabelAlterLoginTime", Validate, StartAPIAlterLoginTime);
 		cluiNGem.Init (uiControlCenter, this, normalGemEditor, "LabelNormalGem", Validate, StartAPIModNormalGem);
