@@ -71,8 +71,7 @@ public class DebugPageDeckTemplate : DebugPageBase
     private void OnButton(string param)
     {
         // int.Parse throws unless param is an integer, and it must be a valid package index.
-        var packagesId = int.Parse(param);
-        StartCoroutine(TaskMakeDeck(packagesId));
+        StartCoroutine(TaskMakeDeck(int.Parse(param)));
     }
 
     private IEnumerator TaskMakeDeck(int packagesId)
@@ -89,9 +88,7 @@ public class DebugPageDeckTemplate : DebugPageBase
             yield return StartCoroutine(pageUnitFilter.TaskAddMultiUnits(new List<int> { unit.id }, unit.lv, unit.skill, unit.ability, unit.lpt, 1, hash));
             if ((bool)hash["success"])
             {
-                ResUnit resData = (ResUnit)hash["resData"];
-
-                adds.Add(resData);
+                adds.Add((ResUnit)hash["resData"]);
             }
             else
             {

@@ -648,28 +648,23 @@ public class DebugPageFriendEdit : DebugPageBase {
 
 	ResUnit GetLeaderUnit() {
 		int readerUnitNo = GetLeaderUnitNo();
-		ResUnit retval = this.friendData.units.Find((unit) => unit.no == readerUnitNo);
-		return retval;
+		return this.friendData.units.Find((unit) => unit.no == readerUnitNo);
 	}
 	
 	int GetLeaderUnitId() {
-		ResUnit retval = GetLeaderUnit();
-		return retval.uid;
+		return GetLeaderUnit().uid;
 	}
 	
 	int GetLeaderUnitLevel() {
-		ResUnit retval = GetLeaderUnit();
-		return retval.ulv;
+		return GetLeaderUnit().ulv;
 	}
 
 	int GetLeaderUnitSkillLevel() {
-		ResUnit retval = GetLeaderUnit();
-		return retval.uslv;
+		return GetLeaderUnit().uslv;
 	}
 
 	int GetLeaderUnitAbilityLevel() {
-		ResUnit retval = GetLeaderUnit();
-		return retval.ablv;
+		return GetLeaderUnit().ablv;
 	}
 
 	IEnumerator TaskSync(DebugPageTaskUtil.AsyncTask<bool> asyncTask, System.Action postProcess) {
@@ -719,7 +714,7 @@ public class DebugPageFriendEdit : DebugPageBase {
 		Validate();
 
 		// 機能停止
-		((UILabel)pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>()).text = "通信中...";
+		pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>().text = "通信中...";
 		ChangeAllWidgetEnable(false);
 
 		// Waits for any request still in flight so this one does not overlap it. The second wait
@@ -744,9 +739,9 @@ public class DebugPageFriendEdit : DebugPageBase {
 
 		// ﾁｪｯｸ
 		if(resDebug.res == 0) {
-			((UILabel)pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>()).text = "完了.";
+			pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>().text = "完了.";
 		} else {
-			((UILabel)pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>()).text = "[ff0000]失敗.";
+			pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>().text = "[ff0000]失敗.";
 		}
 		
 		// データが変わるがに一回以上書くと
@@ -757,7 +752,7 @@ public class DebugPageFriendEdit : DebugPageBase {
 		yield return StartCoroutine(TaskGetPlayerDataLegacy());
 		// Re-entering this page runs OnEnter again, reloading the leader data and rebuilding the
 		// dials.
-		ChangePage((DebugPageBase) this);
+		ChangePage(this);
 	}
 	
 	void OnApplyLeaderChange() {
@@ -867,7 +862,7 @@ public class DebugPageFriendEdit : DebugPageBase {
 		Validate();
 
 		// 機能停止
-		((UILabel)pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>()).text = "通信中...";
+		pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>().text = "通信中...";
 		ChangeAllWidgetEnable(false);
 
 		// Same request sequence as TaskLogin, but it sends the rank field rather than the dial
@@ -891,20 +886,20 @@ public class DebugPageFriendEdit : DebugPageBase {
 
 		// ﾁｪｯｸ
 		if(resDebug.res == 0) {
-			((UILabel)pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>()).text = "完了.";
+			pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>().text = "完了.";
 		} else {
-			((UILabel)pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>()).text = "[ff0000]失敗.";
+			pageLayout.GetWidget("Message").GetComponentInChildren<UILabel>().text = "[ff0000]失敗.";
 		}
 		
 		yield return StartCoroutine(TaskGetPlayerDataLegacy());
 	}
 
 	void UpdateUIWaitSync() {
-		((UILabel)pageLayout.GetWidget("LabelRank").GetComponentInChildren<UILabel>()).text = "--";
-		((UILabel)pageLayout.GetWidget("LabelLeaderUnitId").GetComponentInChildren<UILabel>()).text = "--";
-		((UILabel)pageLayout.GetWidget("LabelLeaderUnitLevel").GetComponentInChildren<UILabel>()).text = "--";
-		((UILabel)pageLayout.GetWidget("LabelLeaderUnitSkillLevel").GetComponentInChildren<UILabel>()).text = "--";
-		((UILabel)pageLayout.GetWidget("LabelLeaderUnitAbilityLevel").GetComponentInChildren<UILabel>()).text = "--";
+		pageLayout.GetWidget("LabelRank").GetComponentInChildren<UILabel>().text = "--";
+		pageLayout.GetWidget("LabelLeaderUnitId").GetComponentInChildren<UILabel>().text = "--";
+		pageLayout.GetWidget("LabelLeaderUnitLevel").GetComponentInChildren<UILabel>().text = "--";
+		pageLayout.GetWidget("LabelLeaderUnitSkillLevel").GetComponentInChildren<UILabel>().text = "--";
+		pageLayout.GetWidget("LabelLeaderUnitAbilityLevel").GetComponentInChildren<UILabel>().text = "--";
 	}
 	
 	public override void UpdateUI() {
@@ -925,12 +920,12 @@ public class DebugPageFriendEdit : DebugPageBase {
 			leaderInfo = "NO DATA";
 		}
 		
-		((UILabel)pageLayout.GetWidget("LabelLeaderInfo").GetComponentInChildren<UILabel>()).text = leaderInfo;
-		((UILabel)pageLayout.GetWidget("LabelRank").GetComponentInChildren<UILabel>()).text = this.dialRank.dialEditor.ToNGUIString();
-		((UILabel)pageLayout.GetWidget("LabelLeaderUnitId").GetComponentInChildren<UILabel>()).text = this.dialLeaderUnitId.dialEditor.ToNGUIString();
-		((UILabel)pageLayout.GetWidget("LabelLeaderUnitLevel").GetComponentInChildren<UILabel>()).text = this.dialLeaderUnitLevel.dialEditor.ToNGUIString();
-		((UILabel)pageLayout.GetWidget("LabelLeaderUnitSkillLevel").GetComponentInChildren<UILabel>()).text = this.dialLeaderUnitSkillLevel.dialEditor.ToNGUIString();
-		((UILabel)pageLayout.GetWidget("LabelLeaderUnitAbilityLevel").GetComponentInChildren<UILabel>()).text = this.dialLeaderUnitAbilityLevel.dialEditor.ToNGUIString();
+		pageLayout.GetWidget("LabelLeaderInfo").GetComponentInChildren<UILabel>().text = leaderInfo;
+		pageLayout.GetWidget("LabelRank").GetComponentInChildren<UILabel>().text = this.dialRank.dialEditor.ToNGUIString();
+		pageLayout.GetWidget("LabelLeaderUnitId").GetComponentInChildren<UILabel>().text = this.dialLeaderUnitId.dialEditor.ToNGUIString();
+		pageLayout.GetWidget("LabelLeaderUnitLevel").GetComponentInChildren<UILabel>().text = this.dialLeaderUnitLevel.dialEditor.ToNGUIString();
+		pageLayout.GetWidget("LabelLeaderUnitSkillLevel").GetComponentInChildren<UILabel>().text = this.dialLeaderUnitSkillLevel.dialEditor.ToNGUIString();
+		pageLayout.GetWidget("LabelLeaderUnitAbilityLevel").GetComponentInChildren<UILabel>().text = this.dialLeaderUnitAbilityLevel.dialEditor.ToNGUIString();
 	}
 
 	void Update() {

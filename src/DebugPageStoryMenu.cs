@@ -44,9 +44,9 @@ public class DebugPageStoryMenu : DebugPageBase
 		int value = newId;
 		for (int i = 5; i >= 0; --i)
 		{
-			int ji = value % 10;
-			this.ids[i] = ji;
-			value = (value - ji) / 10;
+			int digit = value % 10;
+			this.ids[i] = digit;
+			value = (value - digit) / 10;
 		}
 
 		this.UpdateUI();
