@@ -78,8 +78,8 @@ public partial class DebugPageAuraBookFilter : DebugPageBase
 		PageLayoutWidget widget = this.pageLayout.GetWidget("InputId");
 		if (widget != null)
 		{
-			UIInput componentInChildren = widget.GetComponentInChildren<UIInput>();
-			componentInChildren.validator = DebugPageAuraBookFilter.ValidateIdInput;
+			UIInput input = widget.GetComponentInChildren<UIInput>();
+			input.validator = DebugPageAuraBookFilter.ValidateIdInput;
 		}
 		this.dialCount.Init(this.controlCenter, this, "Count", this.dialCount.dialEditor, "LabelCount", () => null);
 		if (this.searchFilterMode == DebugPageAuraBookFilter.SearchFilterMode.Id)
@@ -160,9 +160,9 @@ public partial class DebugPageAuraBookFilter : DebugPageBase
 
 	private void OnDeltaId(string delta)
 	{
-		int delta2 = ParseUtil.Int.SafeParse(delta, 0);
-		this.auraBookId += delta2;
-		base.StartCoroutine(this.TaskSearchAuraBookId(delta2));
+		int deltaValue = ParseUtil.Int.SafeParse(delta, 0);
+		this.auraBookId += deltaValue;
+		base.StartCoroutine(this.TaskSearchAuraBookId(deltaValue));
 	}
 
 	public override void UpdateUI()
@@ -198,18 +198,18 @@ public partial class DebugPageAuraBookFilter : DebugPageBase
 			AuraBook.IAuraBookData auraBook = go.GetAuraBook(this.auraBookId);
 			this.auraBookIcon.AuraBookId = auraBook.GetSeqID();
 		}
-		UILabel cachedLabel = this.GetCachedLabel("LabelFocusUnitDesc");
+		UILabel descLabel = this.GetCachedLabel("LabelFocusUnitDesc");
 		if (go.IsExistAuraBook(this.auraBookId))
 		{
-			AuraBook.IAuraBookData auraBook2 = go.GetAuraBook(this.auraBookId);
-			Skill skill = go.GetSkill(auraBook2.GetSkillID());
-			cachedLabel.text = string.Concat(new object[]
+			AuraBook.IAuraBookData auraBook = go.GetAuraBook(this.auraBookId);
+			Skill skill = go.GetSkill(auraBook.GetSkillID());
+			descLabel.text = string.Concat(new object[]
 			{
 				"ID:",
-				auraBook2.GetSeqID(),
-				auraBook2.GetName(),
+				auraBook.GetSeqID(),
+				auraBook.GetName(),
 				"\\n☆",
-				auraBook2.GetRare(),
+				auraBook.GetRare(),
 				" ",
 				skill.nameJP,
 				"\\n",
@@ -218,7 +218,7 @@ public partial class DebugPageAuraBookFilter : DebugPageBase
 		}
 		else
 		{
-			cachedLabel.text = "(NO DATA)";
+			descLabel.text = "(NO DATA)";
 		}
 		UIInput idInput = this.GetIdInput();
 		if (idInput != null)
@@ -364,25 +364,25 @@ public partial class DebugPageAuraBookFilter : DebugPageBase
 	/// </summary>
 	private void OnGetAllAuraBooks()
 	{
-		int count = go.playerInfo.auraBooks.Count;
-		int num = this.auraBooks.Count * this.dialCount.dialEditor.GetSafeValue();
+		int ownedCount = go.playerInfo.auraBooks.Count;
+		int addCount = this.auraBooks.Count * this.dialCount.dialEditor.GetSafeValue();
 		// Rearm the warning so a later attempt that drops under the cap still needs two presses
 		// when it is 100 or more.
-		if (num + count >= 1000)
+		if (addCount + ownedCount >= 1000)
 		{
 			this.getAllSafety = true;
-			string text = "所持ブックが1000体以上(" + (num + count) + ")になるため、操作を無視しました";
+			string text = "所持ブックが1000体以上(" + (addCount + ownedCount) + ")になるため、操作を無視しました";
 			text = "[ff0000]" + text.ToMultiline(17);
 			this.GetMessageLabel().text = text;
 		}
-		else if (num >= 100 && this.getAllSafety)
+		else if (addCount >= 100 && this.getAllSafety)
 		{
 			// Cleared here and set again only after a successful grant or on page entry, so the
 			// confirmation covers just the next press.
 			this.getAllSafety = false;
-			string text2 = "100体以上(" + num + ")のブックを入手しようとしています。本当にこの操作を行う場合、もういちど押してください";
-			text2 = "[ffff00]" + text2.ToMultiline(17);
-			this.GetMessageLabel().text = text2;
+			string text = "100体以上(" + addCount + ")のブックを入手しようとしています。本当にこの操作を行う場合、もういちど押してください";
+			text = "[ffff00]" + text.ToMultiline(17);
+			this.GetMessageLabel().text = text;
 		}
 		else
 		{
@@ -464,12 +464,12 @@ public partial class DebugPageAuraBookFilter : DebugPageBase
 	{
 		if (this.cachedLabel.ContainsKey(handleName))
 		{
-			UILabel text = this.cachedLabel[handleName];
+			UILabel label = this.cachedLabel[handleName];
 			// Unity's bool conversion is false for destroyed components, so a stale cache entry is
 			// looked up again. A missing widget caches null and is searched for on every call.
-			if (text)
+			if (label)
 			{
-				return text;
+				return label;
 			}
 		}
 		this.cachedLabel[handleName] = this.FindLabel(handleName);
@@ -480,10 +480,10 @@ public partial class DebugPageAuraBookFilter : DebugPageBase
 	{
 		if (this.cachedInput.ContainsKey(handleName))
 		{
-			UIInput uiinput = this.cachedInput[handleName];
-			if (uiinput)
+			UIInput input = this.cachedInput[handleName];
+			if (input)
 			{
-				return uiinput;
+				return input;
 			}
 		}
 		this.cachedInput[handleName] = this.FindInput(handleName);

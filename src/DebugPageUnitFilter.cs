@@ -581,8 +581,7 @@ public partial class DebugPageUnitFilter : DebugPageBase
     // キャッシュ使う探索処理
     private UILabel GetCachedLabel(string handleName)
     {
-        bool containsKey = cachedLabel.ContainsKey(handleName);
-        if (containsKey)
+        if (cachedLabel.ContainsKey(handleName))
         {
             UILabel label = cachedLabel[handleName];
             // Unity's bool test is false for destroyed objects, so a stale cached label is looked
@@ -600,8 +599,7 @@ public partial class DebugPageUnitFilter : DebugPageBase
     // キャッシュ使う探索処理
     private UIInput GetCachedInput(string handleName)
     {
-        bool containsKey = cachedInput.ContainsKey(handleName);
-        if (containsKey)
+        if (cachedInput.ContainsKey(handleName))
         {
             UIInput input = cachedInput[handleName];
             // Same rule as GetCachedLabel: destroyed or missing inputs are searched again on each

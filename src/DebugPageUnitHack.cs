@@ -47,11 +47,11 @@ public class DebugPageUnitHack : DebugPageBase
             int ability_index = 0;
             // The ABILITY_BLOCK template is repeated once per ability slot, with its index and ID
             // filled in.
-            foreach( int i in go.units[unitId].abilityID )
+            foreach( int abilityId in go.units[unitId].abilityID )
             {
                 string str = ability_block;
                 str = str.Replace("#ABILITY_INDEX#", ability_index.ToString());
-                str = str.Replace("#ABILITY_ID#", i.ToString());
+                str = str.Replace("#ABILITY_ID#", abilityId.ToString());
                 ability_block_replaced += str;
                 ++ability_index;
             }
@@ -110,10 +110,10 @@ public class DebugPageUnitHack : DebugPageBase
             );
             foreach (var target in targets)
             {
-                var ButtonUI = target.GetComponent<UIButton>();
+                var button = target.GetComponent<UIButton>();
                 // Arrow buttons are disabled for slots whose ID is 0, so empty slots cannot be
                 // stepped.
-                ButtonUI.isEnabled = (unit.abilityID[ability_index] == 0) ? false : true;
+                button.isEnabled = (unit.abilityID[ability_index] == 0) ? false : true;
             }
         }
     }
