@@ -481,8 +481,7 @@ public class DebugPageUnitEdit : DebugPageBase
 		for (int i = 0; i < go.playerInfo.deck.Count; ++i)
 		{
 			Deck d = go.playerInfo.deck[i];
-			int[] ary = d.deck.FindAll(no2 => no2 == memberInfo.no);
-			if (ary.Length > 0)
+			if (d.deck.FindAll(memberNo => memberNo == memberInfo.no).Length > 0)
 			{
 				if (!string.IsNullOrEmpty(DeckNo)) DeckNo += " ,";
 				DeckNo += i;
@@ -526,14 +525,14 @@ public class DebugPageUnitEdit : DebugPageBase
 		pageLayout.GetWidget("LabelAbilityLevel").GetComponentInChildren<UILabel>().text = vAbilityLevel;
 		pageLayout.GetWidget("LabelLimitedPoint").GetComponentInChildren<UILabel>().text = vLimitedPoint;
 		
-		string vWidth = string.Empty;
+		string vLimitedLevel = string.Empty;
 		int level;
-		int right;
+		int remaining;
 		
-		// level and right are out parameters filled from the arena aura id and the current lpt.
-		go.GetCurrentLimitedAura(unit.limitedAuraIdArena , memberInfo.lpt ,out level  , out right);  
-		vWidth = "LV:" +  level + " Before:" + right;
-		pageLayout.GetWidget("LabelLimitedLevel").GetComponentInChildren<UILabel>().text = vWidth;
+		// level and remaining are out parameters filled from the arena aura id and the current lpt.
+		go.GetCurrentLimitedAura(unit.limitedAuraIdArena , memberInfo.lpt ,out level  , out remaining);  
+		vLimitedLevel = "LV:" +  level + " Before:" + remaining;
+		pageLayout.GetWidget("LabelLimitedLevel").GetComponentInChildren<UILabel>().text = vLimitedLevel;
 		
 		// UnitData
 		MemberInfo m = go.playerInfo.GetMember(no);
@@ -559,16 +558,16 @@ public class DebugPageUnitEdit : DebugPageBase
 			tempm.level = levelEditor.GetSafeValue();
 			tempm.skillLevel = skillLevelEditor.GetSafeValue();
 			tempm.abilityLevel = abilityLevelEditor.GetSafeValue();
-			var ui_info1 = new SortUnit.UnitInfo(tempm);
+			var unitInfo = new SortUnit.UnitInfo(tempm);
 			
-			LabelSubDesc1 += "ＨＰ:" + SortUnit.SortArg.GetString(ui_info1, SortUnit.SortArg.SortType.Hp               , HomeManager.PageViewUnit.Type.Select) + "\n";
-			LabelSubDesc1 += "攻撃:" + SortUnit.SortArg.GetString(ui_info1, SortUnit.SortArg.SortType.AtkPow           , HomeManager.PageViewUnit.Type.Select) + "\n";
-			LabelSubDesc1 += "回復:" + SortUnit.SortArg.GetString(ui_info1, SortUnit.SortArg.SortType.Recovery         , HomeManager.PageViewUnit.Type.Select) + "\n";
-			LabelSubDesc1 += "速さ:" + SortUnit.SortArg.GetString(ui_info1, SortUnit.SortArg.SortType.AtkSpeed         , HomeManager.PageViewUnit.Type.Select) + "\n";
-			LabelSubDesc1 += "射程:" + SortUnit.SortArg.GetString(ui_info1, SortUnit.SortArg.SortType.AtkRange         , HomeManager.PageViewUnit.Type.Select) + "\n";
+			LabelSubDesc1 += "ＨＰ:" + SortUnit.SortArg.GetString(unitInfo, SortUnit.SortArg.SortType.Hp               , HomeManager.PageViewUnit.Type.Select) + "\n";
+			LabelSubDesc1 += "攻撃:" + SortUnit.SortArg.GetString(unitInfo, SortUnit.SortArg.SortType.AtkPow           , HomeManager.PageViewUnit.Type.Select) + "\n";
+			LabelSubDesc1 += "回復:" + SortUnit.SortArg.GetString(unitInfo, SortUnit.SortArg.SortType.Recovery         , HomeManager.PageViewUnit.Type.Select) + "\n";
+			LabelSubDesc1 += "速さ:" + SortUnit.SortArg.GetString(unitInfo, SortUnit.SortArg.SortType.AtkSpeed         , HomeManager.PageViewUnit.Type.Select) + "\n";
+			LabelSubDesc1 += "射程:" + SortUnit.SortArg.GetString(unitInfo, SortUnit.SortArg.SortType.AtkRange         , HomeManager.PageViewUnit.Type.Select) + "\n";
 			
-			LabelSubDesc2 += "タイプ:" + SortUnit.SortArg.GetString(ui_info1, SortUnit.SortArg.SortType.Type            , HomeManager.PageViewUnit.Type.Select) + "\n";
-			LabelSubDesc2 += "系統:" + SortUnit.SortArg.GetString(ui_info1, SortUnit.SortArg.SortType.Attr            , HomeManager.PageViewUnit.Type.Select) + "\n";
+			LabelSubDesc2 += "タイプ:" + SortUnit.SortArg.GetString(unitInfo, SortUnit.SortArg.SortType.Type            , HomeManager.PageViewUnit.Type.Select) + "\n";
+			LabelSubDesc2 += "系統:" + SortUnit.SortArg.GetString(unitInfo, SortUnit.SortArg.SortType.Attr            , HomeManager.PageViewUnit.Type.Select) + "\n";
 		}
 		
 		pageLayout.GetWidget("LabelDesc").GetComponentInChildren<UILabel>().text = LabelDesc;

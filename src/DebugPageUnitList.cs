@@ -229,9 +229,9 @@ public class DebugPageUnitList : DebugPageBase
     private int GetPageCount()
     {
         // Ceiling division: 41 units at 20 per page gives 2 + 1 = 3.
-        int page = (cacheMembers.Count / unitsPerPage) + (cacheMembers.Count % unitsPerPage == 0 ? 0 : 1);
+        int pageCount = (cacheMembers.Count / unitsPerPage) + (cacheMembers.Count % unitsPerPage == 0 ? 0 : 1);
         // At least 1, so an empty list shows "1/1" and the page-wrap modulo never divides by zero.
-        return Mathf.Max(page, 1);
+        return Mathf.Max(pageCount, 1);
     }
 
     public override void UpdateUI()

@@ -168,16 +168,16 @@ public class DebugPageUnitMaker : DebugPageBase
         }
     }
 
-    private bool IsValidUnitInPage(int unitNo)
+    private bool IsValidUnitInPage(int index)
     {
-        // Callers pass the list position, not a member no, despite the name.
-        return (pageList.unitsPerPage * pageList.page <= unitNo) && (unitNo < pageList.unitsPerPage * (pageList.page + 1));
+        // Callers pass the list position, not a member no.
+        return (pageList.unitsPerPage * pageList.page <= index) && (index < pageList.unitsPerPage * (pageList.page + 1));
     }
 
     private int GetPageCount()
     {
-        int page = (pageList.cacheMembers.Count / pageList.unitsPerPage) + (pageList.cacheMembers.Count % pageList.unitsPerPage == 0 ? 0 : 1);
-        return Mathf.Max(page, 1);
+        int pageCount = (pageList.cacheMembers.Count / pageList.unitsPerPage) + (pageList.cacheMembers.Count % pageList.unitsPerPage == 0 ? 0 : 1);
+        return Mathf.Max(pageCount, 1);
     }
 
     /// <summary>
@@ -228,11 +228,10 @@ public class DebugPageUnitMaker : DebugPageBase
 
         {
             int index = 0;
-            foreach (MemberInfo mi in pageList.cacheMembers)
+            foreach (MemberInfo member in pageList.cacheMembers)
             {
                 if (IsValidUnitInPage(index))
                 {
-                    MemberInfo member = mi;
                     source += "\nLayout,BeginHorizontal";
                     // Handles "face", "unit" and "desc" plus the no are how UpdateUIList finds
                     // these widgets again.
@@ -436,12 +435,10 @@ public class DebugPageUnitMaker : DebugPageBase
     private void UpdateUIList()
     {
             int index = 0;
-            foreach (MemberInfo mi in pageList.cacheMembers)
+            foreach (MemberInfo member in pageList.cacheMembers)
             {
                 if (IsValidUnitInPage(index))
                 {
-                    MemberInfo member = mi;
-
                     PageLayoutWidget unitWidget = pageLayout.GetWidget("unit" + member.no);
                     PageLayoutWidget faceWidget = pageLayout.GetWidget("face" + member.no);
 
@@ -452,7 +449,7 @@ public class DebugPageUnitMaker : DebugPageBase
                     }
 
                     UILabel labelInfo = unitWidget.GetComponentInChildren<UILabel>();
-                    Transform transform = faceWidget.transform;
+                    Transform faceTransform = faceWidget.transform;
 
                     labelInfo.pivot = UIWidget.Pivot.TopLeft;
                     labelInfo.transform.localPosition = Vector3.zero;
@@ -464,9 +461,9 @@ public class DebugPageUnitMaker : DebugPageBase
 
                     CUnit unit = Instantiate(unitPrefab) as CUnit;
                     unit.gameObject.SetLayerRecursively(gameObject.layer);
-                    unit.transform.parent = transform.parent;
+                    unit.transform.parent = faceTransform.parent;
                     unit.transform.localScale = Vector3.one;
-                    unit.transform.localPosition = transform.localPosition + new Vector3(50, -50, 0);
+                    unit.transform.localPosition = faceTransform.localPosition + new Vector3(50, -50, 0);
                     unit.charaType = member.unitId;
                 }
                 ++index;

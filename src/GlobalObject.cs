@@ -89,9 +89,9 @@ public class GlobalObject : MonoBehaviour
 	/// The limited aura's level for these points (levels whose points are reached) and the points
 	/// still needed for the next level (0 at the top or when there is no such aura).
 	/// </summary>
-	public void GetCurrentLimitedAura(int limitedAuraId, int lpt, out int level, out int right)
+	public void GetCurrentLimitedAura(int limitedAuraId, int lpt, out int level, out int remaining)
 	{
-		level = right = 0;
+		level = remaining = 0;
 		LimitedAura aura = master.limitedAuras.Find(a => a.id == limitedAuraId);
 		if (aura == null)
 		{
@@ -101,7 +101,7 @@ public class GlobalObject : MonoBehaviour
 		{
 			level++;
 		}
-		right = level < aura.points.Length ? aura.points[level] - lpt : 0;
+		remaining = level < aura.points.Length ? aura.points[level] - lpt : 0;
 	}
 
 	public bool IsExistAuraBook(int id)
