@@ -115,19 +115,19 @@ public class DebugPageDungeonEvent : DebugPageBase
 				title = GetTitle(unit, 2);
 
 				//-------------
-				string tmp = replacedGroup;
+				string row = replacedGroup;
 
 				// "\\n" writes a literal backslash-n, keeping the description on one layout line;
 				// the real "\n" below separates layout rows. D3/D6 pad dungeon 7 and stage 42 to
 				// 007 and 000042.
-				tmp = tmp.Replace("#SPECIAL_DESC#", string.Format("ﾀｲﾄﾙ:{4}\\nﾀﾞﾝｼﾞｮﾝ:{0:D3} ｽﾃｰｼﾞ:{1:D6}\\n開:{2}\\n閉{3}"
+				row = row.Replace("#SPECIAL_DESC#", string.Format("ﾀｲﾄﾙ:{4}\\nﾀﾞﾝｼﾞｮﾝ:{0:D3} ｽﾃｰｼﾞ:{1:D6}\\n開:{2}\\n閉{3}"
 					, unit.dungeonId, unit.stageId, TimeUtil.GetDateTimeUTC(unit.openDate), TimeUtil.GetDateTimeUTC(unit.closeDate), title));
-				tmp = tmp.Replace("#SPECIAL_CID#", unit.IsClear() ? "[ffff00]済" : "未");
+				row = row.Replace("#SPECIAL_CID#", unit.IsClear() ? "[ffff00]済" : "未");
 				// Param carries the absolute list index, not the page-relative one, because
 				// OnSwitchSpecial indexes specialDungeon with it directly.
-				tmp = tmp.Replace("#SPECIAL_SWITCH#", "切替,Callback,OnSwitchSpecial,Param," + missionIndex);
+				row = row.Replace("#SPECIAL_SWITCH#", "切替,Callback,OnSwitchSpecial,Param," + missionIndex);
 
-				replacedGroupResult = replacedGroupResult + tmp + "\n";
+				replacedGroupResult = replacedGroupResult + row + "\n";
 			}
 		}
 

@@ -92,8 +92,7 @@ public abstract class DebugPageDungeonHunterBase : DebugPageBase
     {
         // Returned without base.DesignConverter, so only #MISSION_LIST# is substituted here.
         HunterMissionList missionList = GlobalObject.instance.hxmDungeonInfo.Find(missionType);
-        string html = CreateListDesign(missionList);
-        source = source.Replace("#MISSION_LIST#", html);
+        source = source.Replace("#MISSION_LIST#", CreateListDesign(missionList));
 
         return source;
     }
@@ -103,15 +102,15 @@ public abstract class DebugPageDungeonHunterBase : DebugPageBase
     /// </summary>
     private string CreateListDesign(HunterMissionList missionList)
     {
-        string htmlSource = string.Empty;
+        string design = string.Empty;
 
         foreach (HunterMissionData missionData in missionList.dungeonList)
         {
-            htmlSource += CreateDungeonDesign(missionData);
-            htmlSource += "\n";
+            design += CreateDungeonDesign(missionData);
+            design += "\n";
         }
 
-        return htmlSource;
+        return design;
     }
 
     private string CreateDungeonDesign(HunterMissionData missionData)
@@ -127,7 +126,7 @@ public abstract class DebugPageDungeonHunterBase : DebugPageBase
 
         // Each line is one comma-separated layout command. The button's Param hands the id back to
         // OnResetMission.
-        string html
+        string design
             = "\n"
             + "Layout,BeginHorizontal\n"
             + "Widget,Label,Width,400,Height,50,Text,#TITLE#\n"
@@ -135,9 +134,9 @@ public abstract class DebugPageDungeonHunterBase : DebugPageBase
             + "Widget,Button,Width,100,Height,50,Text,ﾘｾｯﾄ,Callback,OnResetMission,Param,#MISSION_ID#\n"
             + "Layout,EndHorizontal\n"
             ;
-        html = html.Replace("#TITLE#", title);
-        html = html.Replace("#MISSION_ID#", id.ToString());
+        design = design.Replace("#TITLE#", title);
+        design = design.Replace("#MISSION_ID#", id.ToString());
 
-        return html;
+        return design;
     }
 }
