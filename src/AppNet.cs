@@ -230,10 +230,10 @@ public class AppNet : Net
 		return new DebugRequest(this, "debug/" + api);
 	}
 
-	/// <summary>A debug call: debug/api, or api as it is when flag is false.</summary>
-	public DebugRequest ReadyDebugJSON(string api, bool flag = true)
+	/// <summary>A debug call: debug/api, or api as it is when isDebug is false.</summary>
+	public DebugRequest ReadyDebugJSON(string api, bool isDebug = true)
 	{
-		return new DebugRequest(this, flag ? "debug/" + api : api);
+		return new DebugRequest(this, isDebug ? "debug/" + api : api);
 	}
 }
 

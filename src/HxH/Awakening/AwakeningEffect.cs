@@ -44,9 +44,9 @@ namespace HxH.Awakening
             // オブジェクト表示.
             if (0 < this.m_tweenPanelList.Length)
             {
-                foreach (TweenPanel obj in this.m_tweenPanelList)
+                foreach (TweenPanel tweenPanel in this.m_tweenPanelList)
                 {
-                    obj.enabled = true;
+                    tweenPanel.enabled = true;
                 }
             }
 
