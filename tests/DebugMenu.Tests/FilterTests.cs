@@ -230,7 +230,7 @@ public class FilterTests
 			s.user.bmax = 150;
 			s.Tap("ブック上限リセット");
 			Assert.Contains("ブック上限リセット / 完了(100 -> 100)", s.screen);
-			Assert.Equal(100, s.user.bmax);
+			Assert.Equal(GameServer.Server.BookSlots, s.user.bmax);
 		}
 	}
 
